@@ -1,5 +1,4 @@
 using UnityEngine;
-using Fight;
 namespace JALMEDEX
 {
     /// <summary>

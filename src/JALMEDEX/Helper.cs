@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
-using Spine.Unity.Examples;
 
 namespace JALMEDEX
 {
@@ -212,7 +211,7 @@ namespace JALMEDEX
         /// <param name="skeletonAnimation">spine动画曲线数据</param>
         /// <param name="name">动作名称</param>
         /// <param name="loop">是否循环</param>
-        public static Spine.TrackEntry playSpineAnimation(SkeletonAnimation skeletonAnimation, string name, bool loop)
+        public static Spine.TrackEntry playSpineAnimation(SkeletonAnimation skeletonAnimation, string name, bool loop = false)
         {
             // Resetting the pose and clearing every track stops bones and slots keyed by earlier
             // animations from lingering. The new animation then starts alone on track 0.

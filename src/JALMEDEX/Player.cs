@@ -6,23 +6,6 @@ using Spine;
 
 namespace JALMEDEX
 {
-    public enum EPlayerState
-    {
-        e_ready,
-        e_take_off,
-        e_take_offing,
-        e_idle,
-        e_idle_to_rotate,
-        e_rotate,
-        e_fixed,
-        e_fixed_to_rotate,
-        e_fixed_to_idle,
-        e_death,
-        e_death2,
-        e_death_idle,
-        e_complete
-    }
-
     /// <summary>
     /// Climber driven by a state machine. setState sets up a state once, and Update advances it
     /// each frame until m_time runs out. m_suspension is 1 or 2 and picks the _L or _R animation

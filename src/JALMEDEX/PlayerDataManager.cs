@@ -531,7 +531,7 @@ namespace JALMEDEX
                     SkinPro sp = Singleton<PropertyManager>.Instance.getSkinPro(item.m_id);
 
                     // 等级解锁
-                    if (sp.att_type == 2 && sp.att_num >= m_cur_level)
+                    if (sp.att_type == 3 && m_cur_level >= sp.att_num)
                     {
                         item.m_unlock = 1;
                         change = true;

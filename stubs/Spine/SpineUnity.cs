@@ -1,0 +1,155 @@
+// Stand-in for spine-unity's SkeletonAnimation (world) and SkeletonGraphic (UI): they load the
+// skeleton JSON named by skeletonDataAsset from Resources, apply initialSkinName in Awake, and
+// advance their AnimationState every frame.
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Spine.Unity
+{
+    // The skeleton and state of one component, made on first use.
+    internal sealed class SkeletonRig
+    {
+        internal readonly Skeleton skeleton;
+        internal readonly AnimationState state;
+
+        internal SkeletonRig(string dataPath, string owner)
+        {
+            TextAsset json = string.IsNullOrEmpty(dataPath) ? null : Resources.Load<TextAsset>(dataPath);
+            if (json == null)
+            {
+                Debug.LogError("Missing SkeletonData asset '" + dataPath + "' on " + owner);
+                return;
+            }
+            SkeletonData data = SkeletonData.Get(json);
+            skeleton = new Skeleton(data);
+            state = new AnimationState(data);
+        }
+
+        // Applies the initial skin (an unknown one throws, as in Spine), then the starting animation.
+        internal void Begin(string skinName, string animationName, bool loop)
+        {
+            if (skeleton == null)
+            {
+                return;
+            }
+            if (!string.IsNullOrEmpty(skinName) && skinName != "default")
+            {
+                skeleton.SetSkin(skinName);
+            }
+            skeleton.SetSlotsToSetupPose();
+            if (!string.IsNullOrEmpty(animationName))
+            {
+                state.SetAnimation(0, animationName, loop);
+            }
+        }
+    }
+
+    public class SkeletonAnimation : MonoBehaviour, IEngineTick
+    {
+        // Resources path of the skeleton JSON without its extension, e.g. "Spine/role".
+        public string skeletonDataAsset;
+        public string initialSkinName;
+        // Played on track 0 when loaded, if set.
+        public string AnimationName;
+        public bool loop;
+
+        SkeletonRig m_rig;
+
+        SkeletonRig Rig
+        {
+            get
+            {
+                Initialize(false);
+                return m_rig;
+            }
+        }
+
+        // Loads the skeleton (again when overwrite is set) and applies initialSkinName.
+        public void Initialize(bool overwrite)
+        {
+            if (m_rig == null || overwrite)
+            {
+                m_rig = new SkeletonRig(skeletonDataAsset, name);
+                m_rig.Begin(initialSkinName, AnimationName, loop);
+            }
+        }
+
+        public Skeleton skeleton
+        {
+            get { return Rig.skeleton; }
+        }
+
+        public Skeleton Skeleton
+        {
+            get { return Rig.skeleton; }
+        }
+
+        public AnimationState state
+        {
+            get { return Rig.state; }
+        }
+
+        public AnimationState AnimationState
+        {
+            get { return Rig.state; }
+        }
+
+        void Awake()
+        {
+            Initialize(false);
+        }
+
+        public void EngineTick(float deltaTime)
+        {
+            Rig.state?.Update(deltaTime);
+        }
+    }
+
+    public class SkeletonGraphic : Graphic, IEngineTick
+    {
+        // Resources path of the skeleton JSON without its extension, e.g. "Spine/role".
+        public string skeletonDataAsset;
+        public string initialSkinName;
+
+        SkeletonRig m_rig;
+
+        SkeletonRig Rig
+        {
+            get
+            {
+                Initialize(false);
+                return m_rig;
+            }
+        }
+
+        // Loads the skeleton (again when overwrite is set) and applies initialSkinName.
+        public void Initialize(bool overwrite)
+        {
+            if (m_rig == null || overwrite)
+            {
+                m_rig = new SkeletonRig(skeletonDataAsset, name);
+                m_rig.Begin(initialSkinName, null, false);
+            }
+        }
+
+        public Skeleton Skeleton
+        {
+            get { return Rig.skeleton; }
+        }
+
+        public AnimationState AnimationState
+        {
+            get { return Rig.state; }
+        }
+
+        void Awake()
+        {
+            Initialize(false);
+        }
+
+        public void EngineTick(float deltaTime)
+        {
+            Rig.state?.Update(deltaTime);
+        }
+    }
+}
