@@ -201,7 +201,6 @@ public static class Program
         Vector3 screen = cam != null ? cam.WorldToScreenPoint(target.transform.position) : Vector3.zero;
         PointerEventData data = new PointerEventData();
         data.position = screen;
-        data.pointerPress = target;
         Engine.SetMousePosition(screen);
         Engine.SetMouseButton(0, true);
         ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerDownHandler);

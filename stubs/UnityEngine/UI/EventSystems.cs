@@ -7,12 +7,6 @@ namespace UnityEngine.EventSystems
 {
     public class BaseEventData
     {
-        public bool used { get; private set; }
-
-        public void Use()
-        {
-            used = true;
-        }
     }
 
     public class PointerEventData : BaseEventData
@@ -26,7 +20,6 @@ namespace UnityEngine.EventSystems
 
         public Vector2 position;
         public InputButton button;
-        public GameObject pointerPress;
     }
 
     public enum EventTriggerType
@@ -144,11 +137,11 @@ namespace UnityEngine.EventSystems
     {
         public delegate void EventFunction<T1>(T1 handler, BaseEventData eventData);
 
-        public static readonly EventFunction<IPointerEnterHandler> pointerEnterHandler = (h, d) => h.OnPointerEnter((PointerEventData)d);
-        public static readonly EventFunction<IPointerExitHandler> pointerExitHandler = (h, d) => h.OnPointerExit((PointerEventData)d);
-        public static readonly EventFunction<IPointerDownHandler> pointerDownHandler = (h, d) => h.OnPointerDown((PointerEventData)d);
-        public static readonly EventFunction<IPointerUpHandler> pointerUpHandler = (h, d) => h.OnPointerUp((PointerEventData)d);
-        public static readonly EventFunction<IPointerClickHandler> pointerClickHandler = (h, d) => h.OnPointerClick((PointerEventData)d);
+        public static readonly EventFunction<IPointerEnterHandler> pointerEnterHandler = (h, d) => h.OnPointerEnter(d as PointerEventData);
+        public static readonly EventFunction<IPointerExitHandler> pointerExitHandler = (h, d) => h.OnPointerExit(d as PointerEventData);
+        public static readonly EventFunction<IPointerDownHandler> pointerDownHandler = (h, d) => h.OnPointerDown(d as PointerEventData);
+        public static readonly EventFunction<IPointerUpHandler> pointerUpHandler = (h, d) => h.OnPointerUp(d as PointerEventData);
+        public static readonly EventFunction<IPointerClickHandler> pointerClickHandler = (h, d) => h.OnPointerClick(d as PointerEventData);
 
         // Calls the function on every active and enabled component of target implementing T;
         // true when there was at least one. Exceptions are logged, as the engine does.
@@ -180,10 +173,15 @@ namespace UnityEngine.EventSystems
             return handlers.Count > 0;
         }
 
-        // Sends to the first object from root up its parents that handles T; returns it, or null.
+        // Sends to the first object from root up its parents that handles T; returns it, or null
+        // (also when root is inactive, as nothing inactive can be hit).
         public static GameObject ExecuteHierarchy<T>(GameObject root, BaseEventData eventData, EventFunction<T> callbackFunction) where T : IEventSystemHandler
         {
-            for (Transform t = root == null ? null : root.transform; t != null; t = t.parent)
+            if (root == null || !root.activeInHierarchy)
+            {
+                return null;
+            }
+            for (Transform t = root.transform; t != null; t = t.parent)
             {
                 if (Execute(t.gameObject, eventData, callbackFunction))
                 {
