@@ -182,11 +182,12 @@ public static class Program
 
     private static void Tap(string name)
     {
+        // "A/B" names B under an object named A, for controls that share a name.
         GameObject target = null;
         foreach (GameObject go in ActiveObjects())
         {
             Graphic graphic = go.GetComponent<Graphic>();
-            if (go.name == name && graphic != null && graphic.raycastTarget)
+            if (Named(go, name) && graphic != null && graphic.raycastTarget)
             {
                 target = go;
             }
@@ -209,6 +210,25 @@ public static class Program
         ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerUpHandler);
         ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerClickHandler);
         Frames(1);
+    }
+
+    private static bool Named(GameObject go, string path)
+    {
+        string[] names = path.Split('/');
+        Transform t = go.transform;
+        for (int i = names.Length - 1; i >= 0; --i)
+        {
+            while (t != null && t.name != names[i] && i < names.Length - 1)
+            {
+                t = t.parent;
+            }
+            if (t == null || t.name != names[i])
+            {
+                return false;
+            }
+            t = t.parent;
+        }
+        return true;
     }
 
     private static void TypeText(string name, string text)
