@@ -8,6 +8,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using JALMEDEX;
 using drarebex;
+using Spine.Unity;
 
 /// <summary>
 /// The start: builds in code what the launcher scene holds in Unity, then runs frames of 1/60 s
@@ -16,6 +17,9 @@ using drarebex;
 public static class Program
 {
     private const float FrameTime = 1f / 60f;
+
+    // What `spawn` made, shown by `show`.
+    private static readonly List<GameObject> s_spawned = new List<GameObject>();
 
     public static void Main()
     {
@@ -74,6 +78,11 @@ public static class Program
         GameObject ads = new GameObject("AdMng");
         ads.AddComponent<AdMng>();
         ads.AddComponent<AdLauncher>();
+        // The ad networks, stand-ins named as in AdConfig, in the order they are tried.
+        foreach (string network in new[] { "Fb", "Google", "U3d" })
+        {
+            AdMng.Instence.appendAdInst(AdNetwork.Create(network));
+        }
 
         GameObject lancher = new GameObject("GameLancher");
         GameObject logPanel = new GameObject("LogPanel");
@@ -135,10 +144,24 @@ public static class Program
                     Console.WriteLine("no prefab " + rest);
                     break;
                 }
-                UnityEngine.Object.Instantiate(prefab);
+                s_spawned.Add(UnityEngine.Object.Instantiate(prefab));
                 break;
             case "java":
                 Java(parts);
+                break;
+            case "ads":
+                AdNetwork.Fill = parts.Length > 2 && parts[1] == "fill" && parts[2] == "on";
+                break;
+            case "ad":
+                EPlayResult result;
+                if (!Enum.TryParse("e_" + rest, true, out result))
+                {
+                    Console.WriteLine("ad ends as complete, skip or problem");
+                }
+                else if (!AdNetwork.End(result))
+                {
+                    Console.WriteLine("no ad is showing");
+                }
                 break;
             case "network":
                 Engine.InternetReachability = parts[1] == "off" ? NetworkReachability.NotReachable : NetworkReachability.ReachableViaLocalAreaNetwork;
@@ -299,10 +322,46 @@ public static class Program
                 }
             }
         }
+        foreach (GameObject root in s_spawned)
+        {
+            if (root == null || !root.activeSelf)
+            {
+                continue;
+            }
+            Console.WriteLine("[spawned] " + root.name);
+            List<GameObject> all = new List<GameObject>();
+            Collect(root.transform, all);
+            foreach (GameObject go in all)
+            {
+                string item = Describe(go) ?? Place(go);
+                if (item != null)
+                {
+                    Console.WriteLine("  " + item);
+                }
+            }
+        }
         foreach (string label in Engine.GuiLabels)
         {
             Console.WriteLine("[label] " + label);
         }
+    }
+
+    // A world object's place and its Spine animation (track 0) with the time reached in it.
+    private static string Place(GameObject go)
+    {
+        if (go.transform is RectTransform)
+        {
+            return null;
+        }
+        Vector3 p = go.transform.position;
+        string item = go.name + " at (" + p.x.ToString("0.##") + ", " + p.y.ToString("0.##") + ")";
+        SkeletonAnimation spine = go.GetComponent<SkeletonAnimation>();
+        Spine.TrackEntry entry = spine != null ? spine.state.GetCurrent(0) : null;
+        if (entry != null)
+        {
+            item += " playing " + entry.Animation.name + " at " + entry.AnimationTime.ToString("0.##") + " s" + (entry.TimeScale < 0 ? " backward" : "");
+        }
+        return item;
     }
 
     private static string Describe(GameObject go)

@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Text.Json.Nodes;
 
 namespace Game.Tests
 {
@@ -19,6 +20,18 @@ namespace Game.Tests
                 string file = Path.Combine(DataPath, "playerprefs.json");
                 return File.Exists(file) ? File.ReadAllText(file) : "";
             }
+        }
+
+        /// <summary>Adds or replaces saved prefs before the next run, as if an earlier run had saved them.</summary>
+        public void SetPrefs(params (string Key, object Value)[] prefs)
+        {
+            JsonObject values = PrefsText == "" ? new JsonObject() : JsonNode.Parse(PrefsText).AsObject();
+            foreach (var pref in prefs)
+            {
+                values[pref.Key] = pref.Value is int i ? JsonValue.Create(i) : JsonValue.Create((string)pref.Value);
+            }
+            Directory.CreateDirectory(DataPath);
+            File.WriteAllText(Path.Combine(DataPath, "playerprefs.json"), values.ToJsonString());
         }
 
         public string Run(params string[] commands)

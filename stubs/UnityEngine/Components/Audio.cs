@@ -1,5 +1,6 @@
 // Stand-in for Unity's AudioSource and AudioClip: no sound is made; a source counts as playing
-// until its clip's length has passed (or until stopped, when it loops).
+// until its clip's length has passed (or until stopped, when it loops). What a player would hear
+// is logged on the first frame of each play: "[audio] NAME", with "(muted)" when muted.
 namespace UnityEngine
 {
     public class AudioClip : Object
@@ -21,6 +22,7 @@ namespace UnityEngine
         public bool playOnAwake = true;
 
         bool m_playing;
+        bool m_heard;
         float m_time;
 
         public bool isPlaying
@@ -47,6 +49,7 @@ namespace UnityEngine
         {
             m_time = 0f;
             m_playing = clip != null && isActiveAndEnabled;
+            m_heard = false;
         }
 
         public void Stop()
@@ -60,6 +63,11 @@ namespace UnityEngine
             if (!m_playing)
             {
                 return;
+            }
+            if (!m_heard)
+            {
+                m_heard = true;
+                Debug.Log("[audio] " + clip.name + (mute ? " (muted)" : ""));
             }
             m_time += deltaTime;
             if (m_time >= clip.length)
