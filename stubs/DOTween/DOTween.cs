@@ -8,14 +8,8 @@ namespace DG.Tweening
 {
     public enum Ease
     {
-        Unset,
-        Linear,
-        InQuad,
         OutQuad,
-        InOutQuad,
-        InCubic,
-        OutCubic,
-        InOutCubic
+        InCubic
     }
 
     public abstract class Tween
@@ -23,7 +17,7 @@ namespace DG.Tweening
         internal readonly Transform target;
         internal readonly float duration;
         internal float elapsed;
-        internal Ease ease = DOTween.defaultEaseType;
+        internal Ease ease = Ease.OutQuad;   // DOTween's default ease
 
         internal Tween(Transform target, float duration)
         {
@@ -77,7 +71,6 @@ namespace DG.Tweening
 
     public static class DOTween
     {
-        public static Ease defaultEaseType = Ease.OutQuad;
         internal static readonly List<Tween> s_tweens = new List<Tween>();
 
         static DOTween()
@@ -114,34 +107,18 @@ namespace DG.Tweening
 
         static float Evaluate(Ease ease, float x)
         {
-            switch (ease)
-            {
-                case Ease.Linear:
-                    return x;
-                case Ease.InQuad:
-                    return x * x;
-                case Ease.InOutQuad:
-                    return x < 0.5f ? 2f * x * x : 1f - 2f * (1f - x) * (1f - x);
-                case Ease.InCubic:
-                    return x * x * x;
-                case Ease.OutCubic:
-                    return 1f - (1f - x) * (1f - x) * (1f - x);
-                case Ease.InOutCubic:
-                    return x < 0.5f ? 4f * x * x * x : 1f - 4f * (1f - x) * (1f - x) * (1f - x);
-                default:
-                    return 1f - (1f - x) * (1f - x);   // OutQuad
-            }
+            return ease == Ease.InCubic ? x * x * x : 1f - (1f - x) * (1f - x);   // else OutQuad
         }
     }
 
     public static class ShortcutExtensions
     {
-        public static Tweener DOMove(this Transform target, Vector3 endValue, float duration, bool snapping = false)
+        public static Tweener DOMove(this Transform target, Vector3 endValue, float duration)
         {
             return DOTween.Add(new Tweener(target, endValue, duration));
         }
 
-        public static Sequence DOJump(this Transform target, Vector3 endValue, float jumpPower, int numJumps, float duration, bool snapping = false)
+        public static Sequence DOJump(this Transform target, Vector3 endValue, float jumpPower, int numJumps, float duration)
         {
             return DOTween.Add(new Sequence(target, endValue, jumpPower, numJumps, duration));
         }
@@ -151,7 +128,7 @@ namespace DG.Tweening
     {
         public static T SetEase<T>(this T t, Ease ease) where T : Tween
         {
-            t.ease = ease == Ease.Unset ? DOTween.defaultEaseType : ease;
+            t.ease = ease;
             return t;
         }
     }

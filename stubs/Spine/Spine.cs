@@ -20,26 +20,6 @@ namespace Spine
 
         // Seconds: the latest key time found in the animation.
         public float Duration { get; private set; }
-
-        public override string ToString()
-        {
-            return name;
-        }
-    }
-
-    public class Skin
-    {
-        internal Skin(string name)
-        {
-            Name = name;
-        }
-
-        public string Name { get; private set; }
-
-        public override string ToString()
-        {
-            return Name;
-        }
     }
 
     public class Bone
@@ -100,22 +80,12 @@ namespace Spine
                         bones.Add(new Bone(name, x, y));
                     }
                 }
-                // Skins come as an array of {"name": ...} (Spine 3.8+) or an object keyed by name.
-                if (root.TryGetProperty("skins", out v))
+                // Skins come as an array of {"name": ...} (Spine 3.8+).
+                if (root.TryGetProperty("skins", out v) && v.ValueKind == JsonValueKind.Array)
                 {
-                    if (v.ValueKind == JsonValueKind.Array)
+                    foreach (JsonElement s in v.EnumerateArray())
                     {
-                        foreach (JsonElement s in v.EnumerateArray())
-                        {
-                            skins.Add(s.GetProperty("name").GetString());
-                        }
-                    }
-                    else if (v.ValueKind == JsonValueKind.Object)
-                    {
-                        foreach (JsonProperty s in v.EnumerateObject())
-                        {
-                            skins.Add(s.Name);
-                        }
+                        skins.Add(s.GetProperty("name").GetString());
                     }
                 }
                 if (root.TryGetProperty("animations", out v) && v.ValueKind == JsonValueKind.Object)
@@ -164,35 +134,18 @@ namespace Spine
             m_data = data;
         }
 
-        internal SkeletonData Data
-        {
-            get { return m_data; }
-        }
-
-        public Skin Skin { get; private set; }
-
-        // Null for none; an unknown skin throws.
+        // Nothing is posed, so this only checks the name: an unknown skin throws.
         public void SetSkin(string skinName)
         {
-            if (skinName == null)
-            {
-                Skin = null;
-                return;
-            }
             if (!m_data.skins.Contains(skinName))
             {
                 throw new ArgumentException("Skin not found: " + skinName, "skinName");
             }
-            Skin = new Skin(skinName);
         }
 
         // Null when the skeleton has no such bone.
         public Bone FindBone(string boneName)
         {
-            if (boneName == null)
-            {
-                throw new ArgumentNullException("boneName");
-            }
             return m_data.bones.Find(b => b.ToString() == boneName);
         }
 
@@ -230,7 +183,7 @@ namespace Spine
 
         public int TrackIndex { get; private set; }
 
-        public bool Loop { get; set; }
+        public bool Loop { get; private set; }
 
         // Seconds since the entry started, scaled by TimeScale.
         public float TrackTime { get; set; }
@@ -253,11 +206,6 @@ namespace Spine
                 }
                 return Math.Min(TrackTime + AnimationStart, AnimationEnd);
             }
-        }
-
-        public override string ToString()
-        {
-            return animation.name;
         }
     }
 

@@ -25,22 +25,10 @@ namespace Spine.Unity
             state = new AnimationState(data);
         }
 
-        // Applies the initial skin (an unknown one throws, as in Spine), then the starting animation.
-        internal void Begin(string skinName, string animationName, bool loop)
+        // Applies the initial skin (an unknown one throws, as in Spine).
+        internal void Begin(string skinName)
         {
-            if (skeleton == null)
-            {
-                return;
-            }
-            if (!string.IsNullOrEmpty(skinName) && skinName != "default")
-            {
-                skeleton.SetSkin(skinName);
-            }
-            skeleton.SetSlotsToSetupPose();
-            if (!string.IsNullOrEmpty(animationName))
-            {
-                state.SetAnimation(0, animationName, loop);
-            }
+            skeleton?.SetSkin(skinName);
         }
     }
 
@@ -49,9 +37,6 @@ namespace Spine.Unity
         // Resources path of the skeleton JSON without its extension, e.g. "Spine/role".
         public string skeletonDataAsset;
         public string initialSkinName;
-        // Played on track 0 when loaded, if set.
-        public string AnimationName;
-        public bool loop;
 
         SkeletonRig m_rig;
 
@@ -59,18 +44,18 @@ namespace Spine.Unity
         {
             get
             {
-                Initialize(false);
+                Initialize();
                 return m_rig;
             }
         }
 
-        // Loads the skeleton (again when overwrite is set) and applies initialSkinName.
-        public void Initialize(bool overwrite)
+        // Loads the skeleton once and applies initialSkinName.
+        void Initialize()
         {
-            if (m_rig == null || overwrite)
+            if (m_rig == null)
             {
                 m_rig = new SkeletonRig(skeletonDataAsset, name);
-                m_rig.Begin(initialSkinName, AnimationName, loop);
+                m_rig.Begin(initialSkinName);
             }
         }
 
@@ -96,7 +81,7 @@ namespace Spine.Unity
 
         void Awake()
         {
-            Initialize(false);
+            Initialize();
         }
 
         public void EngineTick(float deltaTime)
@@ -117,18 +102,18 @@ namespace Spine.Unity
         {
             get
             {
-                Initialize(false);
+                Initialize();
                 return m_rig;
             }
         }
 
-        // Loads the skeleton (again when overwrite is set) and applies initialSkinName.
-        public void Initialize(bool overwrite)
+        // Loads the skeleton once and applies initialSkinName.
+        void Initialize()
         {
-            if (m_rig == null || overwrite)
+            if (m_rig == null)
             {
                 m_rig = new SkeletonRig(skeletonDataAsset, name);
-                m_rig.Begin(initialSkinName, null, false);
+                m_rig.Begin(initialSkinName);
             }
         }
 
@@ -144,7 +129,7 @@ namespace Spine.Unity
 
         void Awake()
         {
-            Initialize(false);
+            Initialize();
         }
 
         public void EngineTick(float deltaTime)

@@ -1,5 +1,5 @@
 // Stand-in for Unity's Android bridge: calls into Java are written to the log, proxies handed over
-// are kept (Engine.Proxies), and a proxy's Invoke calls the C# method of that name, as the phone would.
+// are kept (Engine.LastProxyWith), and a proxy's Invoke calls the C# method of that name, as the phone would.
 using System;
 using System.Globalization;
 using System.Reflection;
@@ -54,9 +54,7 @@ namespace UnityEngine
             for (int i = 0; i < args.Length; i++)
             {
                 Type t = ps[i].ParameterType;
-                values[i] = args[i] is string s && t != typeof(string)
-                    ? (t.IsEnum ? Enum.Parse(t, s) : Convert.ChangeType(s, t, CultureInfo.InvariantCulture))
-                    : args[i];
+                values[i] = args[i] is string s && t != typeof(string) ? Convert.ChangeType(s, t, CultureInfo.InvariantCulture) : args[i];
             }
             Engine.Invoke(this, m, values);
             return null;

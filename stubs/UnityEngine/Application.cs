@@ -13,7 +13,6 @@ namespace UnityEngine
     public enum NetworkReachability
     {
         NotReachable,
-        ReachableViaCarrierDataNetwork,
         ReachableViaLocalAreaNetwork
     }
 
@@ -66,17 +65,10 @@ namespace UnityEngine
 
     public struct LayerMask
     {
+        // The game asks for "UI" only.
         public static int NameToLayer(string layerName)
         {
-            switch (layerName)
-            {
-                case "Default": return 0;
-                case "TransparentFX": return 1;
-                case "Ignore Raycast": return 2;
-                case "Water": return 4;
-                case "UI": return 5;
-                default: return -1;
-            }
+            return layerName == "UI" ? 5 : -1;
         }
     }
 

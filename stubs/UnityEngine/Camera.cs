@@ -14,12 +14,12 @@ namespace UnityEngine
         }
     }
 
-    public class Camera : Behaviour
+    public class Camera : Component
     {
         public float orthographicSize = 5f;
         public Color backgroundColor = new Color(0.19f, 0.3f, 0.47f, 0f);
 
-        // The first enabled camera on an active object tagged MainCamera.
+        // The first camera on an active object tagged MainCamera.
         public static Camera main
         {
             get
@@ -29,7 +29,7 @@ namespace UnityEngine
                     if (go.tag == "MainCamera" && go.activeInHierarchy)
                     {
                         Camera c = go.GetComponent<Camera>();
-                        if (c != null && c.enabled)
+                        if (c != null)
                         {
                             return c;
                         }

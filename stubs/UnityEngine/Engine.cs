@@ -11,7 +11,6 @@ namespace UnityEngine
         internal static readonly List<GameObject> s_objects = new List<GameObject>();  // live objects, creation order
         internal static readonly List<Coroutine> s_coroutines = new List<Coroutine>();
         static readonly List<Object> s_pendingDestroy = new List<Object>();
-        static readonly List<KeyValuePair<Object, double>> s_timedDestroy = new List<KeyValuePair<Object, double>>();
         static readonly List<string> s_guiLabels = new List<string>();
         static readonly List<AndroidJavaProxy> s_proxies = new List<AndroidJavaProxy>();
         static readonly Dictionary<(Type, string), MethodInfo> s_methods = new Dictionary<(Type, string), MethodInfo>();
@@ -37,12 +36,6 @@ namespace UnityEngine
         public static IReadOnlyList<string> GuiLabels
         {
             get { return s_guiLabels; }
-        }
-
-        // Every AndroidJavaProxy handed to an AndroidJavaObject, oldest first.
-        public static IReadOnlyList<AndroidJavaProxy> Proxies
-        {
-            get { return s_proxies; }
         }
 
         // The last proxy handed over that has a method of that name, or null.
@@ -108,11 +101,11 @@ namespace UnityEngine
             {
                 s_fixedTime += Time.fixedDeltaTime;
                 Time.deltaTime = Time.fixedDeltaTime;
-                Phase("FixedUpdate", true);
+                Phase("FixedUpdate");
             }
             Time.deltaTime = deltaTime;
             RunStarts();
-            Phase("Update", true);
+            Phase("Update");
             foreach (Coroutine co in s_coroutines.ToArray())
             {
                 if (co.Due)
@@ -123,15 +116,15 @@ namespace UnityEngine
             s_coroutines.RemoveAll(co => co.m_done);
             foreach (Component c in Live(null, false))
             {
-                if (c is IEngineTick t && c.IsEnabled && !c.m_destroyed && c.gameObject.activeInHierarchy)
+                if (c is IEngineTick t && !c.m_destroyed && c.gameObject.activeInHierarchy)
                 {
                     Guard(() => t.EngineTick(deltaTime));
                 }
             }
             Guard(() => Tickers?.Invoke(deltaTime));
-            Phase("LateUpdate", true);
+            Phase("LateUpdate");
             s_guiLabels.Clear();
-            Phase("OnGUI", true);
+            Phase("OnGUI");
             ProcessDestroys();
             if (s_quitRequested)
             {
@@ -154,7 +147,6 @@ namespace UnityEngine
                 }
                 ProcessDestroys();
                 s_pendingLoad.progress = 1f;
-                s_pendingLoad.isDone = true;
                 s_pendingLoad = null;
             }
             Input.EndFrame();
@@ -174,7 +166,6 @@ namespace UnityEngine
             s_objects.Clear();
             s_coroutines.Clear();
             s_pendingDestroy.Clear();
-            s_timedDestroy.Clear();
             s_guiLabels.Clear();
             s_proxies.Clear();
             s_time = 0;
@@ -203,7 +194,7 @@ namespace UnityEngine
                 }
                 foreach (Component c in go.m_components)
                 {
-                    if (c.IsEnabled && (!startedOnly || c.m_started) && (message == null || FindMethod(c.GetType(), message) != null))
+                    if ((!startedOnly || c.m_started) && (message == null || FindMethod(c.GetType(), message) != null))
                     {
                         list.Add(c);
                     }
@@ -212,11 +203,11 @@ namespace UnityEngine
             return list;
         }
 
-        static void Phase(string message, bool startedOnly)
+        static void Phase(string message)
         {
-            foreach (Component c in Live(message, startedOnly))
+            foreach (Component c in Live(message, true))
             {
-                if (!c.m_destroyed && c.IsEnabled && c.gameObject.activeInHierarchy)
+                if (!c.m_destroyed && c.gameObject.activeInHierarchy)
                 {
                     Send(c, message);
                 }
@@ -234,7 +225,7 @@ namespace UnityEngine
                 }
                 foreach (Component c in list)
                 {
-                    if (!c.m_started && !c.m_destroyed && c.IsEnabled && c.gameObject.activeInHierarchy)
+                    if (!c.m_started && !c.m_destroyed && c.gameObject.activeInHierarchy)
                     {
                         c.m_started = true;
                         Send(c, "Start");
@@ -297,7 +288,7 @@ namespace UnityEngine
             Debug.LogError(e.GetType().Name + ": " + e.Message + "\n" + e.StackTrace);
         }
 
-        // A component on an active object: Awake once, then OnEnable if enabled.
+        // A component on an active object: Awake once, then OnEnable.
         internal static void Wake(Component c)
         {
             if (!c.m_awake)
@@ -305,7 +296,7 @@ namespace UnityEngine
                 c.m_awake = true;
                 Send(c, "Awake");
             }
-            if (!c.m_enabledCalled && c.IsEnabled && !c.m_destroyed && c.gameObject.activeInHierarchy)
+            if (!c.m_enabledCalled && !c.m_destroyed && c.gameObject.activeInHierarchy)
             {
                 c.m_enabledCalled = true;
                 Send(c, "OnEnable");
@@ -382,17 +373,9 @@ namespace UnityEngine
             }
         }
 
-        internal static void ScheduleDestroy(Object obj, float t)
+        internal static void ScheduleDestroy(Object obj)
         {
-            if (Object.Dead(obj))
-            {
-                return;
-            }
-            if (t > 0)
-            {
-                s_timedDestroy.Add(new KeyValuePair<Object, double>(obj, s_time + t));
-            }
-            else if (!s_pendingDestroy.Contains(obj))
+            if (!Object.Dead(obj) && !s_pendingDestroy.Contains(obj))
             {
                 s_pendingDestroy.Add(obj);
             }
@@ -400,14 +383,6 @@ namespace UnityEngine
 
         static void ProcessDestroys()
         {
-            for (int i = s_timedDestroy.Count - 1; i >= 0; i--)
-            {
-                if (s_timedDestroy[i].Value <= s_time + 1e-6)
-                {
-                    ScheduleDestroy(s_timedDestroy[i].Key, 0);
-                    s_timedDestroy.RemoveAt(i);
-                }
-            }
             while (s_pendingDestroy.Count > 0)
             {
                 Object o = s_pendingDestroy[0];
@@ -417,52 +392,27 @@ namespace UnityEngine
         }
 
         // OnDisable (if enabled) then OnDestroy (if awake), down the tree; then detached and dead.
+        // The game destroys GameObjects only.
         internal static void DestroyNow(Object obj)
         {
             if (Object.Dead(obj))
             {
                 return;
             }
-            GameObject go = obj as GameObject;
-            if ((go != null && !go.m_inWorld) || (obj is Component k && !k.gameObject.m_inWorld))
+            var go = (GameObject)obj;
+            if (!go.m_inWorld)
             {
                 Debug.LogError("Destroying assets is not permitted to avoid data loss.");
                 return;
             }
-            if (go != null)
+            if (go.activeInHierarchy)
             {
-                if (go.activeInHierarchy)
-                {
-                    Deactivate(go);
-                }
-                Kill(go);
-                Transform p = go.transform.m_parent;
-                p?.m_children.Remove(go.transform);
-                go.transform.m_parent = null;
+                Deactivate(go);
             }
-            else if (obj is Transform)
-            {
-                Debug.LogError("Can't destroy Transform component. Destroy the GameObject instead.");
-            }
-            else if (obj is Component c)
-            {
-                if (c.m_enabledCalled)
-                {
-                    c.m_enabledCalled = false;
-                    Send(c, "OnDisable");
-                }
-                if (c.m_awake)
-                {
-                    Send(c, "OnDestroy");
-                }
-                c.gameObject.m_components.Remove(c);
-                c.m_destroyed = true;
-                s_coroutines.ForEach(co => co.m_done |= ReferenceEquals(co.m_owner, c));
-            }
-            else
-            {
-                obj.m_destroyed = true;
-            }
+            Kill(go);
+            Transform p = go.transform.m_parent;
+            p?.m_children.Remove(go.transform);
+            go.transform.m_parent = null;
         }
 
         static void Kill(GameObject go)
@@ -496,7 +446,7 @@ namespace UnityEngine
     public static class Time
     {
         public static float deltaTime { get; internal set; }
-        public static float fixedDeltaTime { get; set; } = 0.02f;
+        public static float fixedDeltaTime { get; } = 0.02f;
 
         // Seconds run so far, including the current frame.
         public static float time

@@ -87,10 +87,6 @@ namespace UnityEngine
 
         public Component AddComponent(Type type)
         {
-            if (typeof(Transform).IsAssignableFrom(type))
-            {
-                throw new ArgumentException("AddComponent: a GameObject has exactly one Transform");
-            }
             var c = (Component)Activator.CreateInstance(type, true);
             Attach(c);
             if (activeInHierarchy)
@@ -115,12 +111,6 @@ namespace UnityEngine
                 }
             }
             return null;
-        }
-
-        public T GetComponentInChildren<T>(bool includeInactive = false)
-        {
-            T[] all = GetComponentsInChildren<T>(includeInactive);
-            return all.Length > 0 ? all[0] : default(T);
         }
 
         // Depth first, this object first; inactive subtrees only with includeInactive.

@@ -20,11 +20,6 @@ namespace UnityEngine
             set { m_name = value; }
         }
 
-        public int GetInstanceID()
-        {
-            return m_id;
-        }
-
         internal static bool Dead(Object o)
         {
             return ReferenceEquals(o, null) || o.m_destroyed;
@@ -61,20 +56,10 @@ namespace UnityEngine
             return m_id;
         }
 
-        public override string ToString()
+        // Takes effect at the end of the frame.
+        public static void Destroy(Object obj)
         {
-            return name + " (" + GetType().FullName + ")";
-        }
-
-        // Takes effect at the end of the frame (or t seconds later).
-        public static void Destroy(Object obj, float t = 0f)
-        {
-            Engine.ScheduleDestroy(obj, t);
-        }
-
-        public static void DestroyImmediate(Object obj)
-        {
-            Engine.DestroyNow(obj);
+            Engine.ScheduleDestroy(obj);
         }
 
         // Marks the root of the object's tree so scene loads keep it.
@@ -85,10 +70,6 @@ namespace UnityEngine
             {
                 go = c.gameObject;
             }
-            if (go == null)
-            {
-                return;
-            }
             Transform root = go.transform;
             while (root.parent != null)
             {
@@ -97,46 +78,16 @@ namespace UnityEngine
             root.gameObject.m_dontDestroy = true;
         }
 
+        // The game instantiates prefab assets (GameObjects) only.
         public static T Instantiate<T>(T original) where T : Object
-        {
-            return (T)Clone(original, null, false, false, Vector3.zero, Quaternion.identity);
-        }
-
-        public static T Instantiate<T>(T original, Transform parent) where T : Object
-        {
-            return (T)Clone(original, parent, false, false, Vector3.zero, Quaternion.identity);
-        }
-
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
-        {
-            return (T)Clone(original, parent, worldPositionStays, false, Vector3.zero, Quaternion.identity);
-        }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-        {
-            return (T)Clone(original, null, false, true, position, rotation);
-        }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-        {
-            return (T)Clone(original, parent, false, true, position, rotation);
-        }
-
-        static Object Clone(Object original, Transform parent, bool worldStays, bool placed, Vector3 pos, Quaternion rot)
         {
             if (Dead(original))
             {
                 throw new ArgumentException("The Object you want to instantiate is null.");
             }
-            GameObject src = original as GameObject ?? (original as Component)?.gameObject;
-            if (src == null)
-            {
-                Object copy = (Object)original.MemberwiseClone();
-                copy.name = original.name + "(Clone)";
-                return copy;
-            }
+            var src = (GameObject)(Object)original;
 
-            // Build the whole copy outside the world, then fill members, place it and wake it.
+            // Build the whole copy outside the world, then fill members and wake it.
             var map = new Dictionary<Object, Object>();
             var pairs = new List<Component>();
             GameObject root = CopyNode(src, map, pairs);
@@ -145,22 +96,8 @@ namespace UnityEngine
             {
                 CopyMembers(c, (Component)map[c], map);
             }
-            if (src.m_inWorld && src.transform.parent != null && parent == null)
-            {
-                root.transform.position = src.transform.position;
-                root.transform.rotation = src.transform.rotation;
-            }
-            if (parent != null)
-            {
-                root.transform.SetParent(parent, worldStays);
-            }
-            if (placed)
-            {
-                root.transform.position = pos;
-                root.transform.rotation = rot;
-            }
             Engine.EnterWorld(root);
-            return map[original];
+            return (T)map[original];
         }
 
         static GameObject CopyNode(GameObject src, Dictionary<Object, Object> map, List<Component> pairs)
@@ -177,10 +114,6 @@ namespace UnityEngine
                 Component c = src.m_components[i];
                 var copy = (Component)Activator.CreateInstance(c.GetType(), true);
                 dst.Attach(copy);
-                if (c is Behaviour b)
-                {
-                    ((Behaviour)copy).m_enabled = b.m_enabled;
-                }
                 map[c] = copy;
                 pairs.Add(c);
             }
@@ -214,7 +147,7 @@ namespace UnityEngine
             {
                 Type d = p.DeclaringType;
                 if (d.Assembly == typeof(Object).Assembly && d != typeof(Object) && d != typeof(Component)
-                    && d != typeof(Behaviour) && d != typeof(MonoBehaviour) && !typeof(Transform).IsAssignableFrom(d)
+                    && d != typeof(MonoBehaviour) && !typeof(Transform).IsAssignableFrom(d)
                     && p.GetGetMethod() != null && p.GetSetMethod() != null && p.GetIndexParameters().Length == 0
                     && Serialized(p.PropertyType))
                 {

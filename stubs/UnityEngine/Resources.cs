@@ -58,15 +58,13 @@ namespace UnityEngine
         public static Object Load(string path, Type type)
         {
             string file = Path.Combine(AppContext.BaseDirectory, "Resources", path);
-            bool component = typeof(Component).IsAssignableFrom(type);
-            if ((type.IsAssignableFrom(typeof(GameObject)) || component) && File.Exists(file + ".prefab"))
+            if (type.IsAssignableFrom(typeof(GameObject)) && File.Exists(file + ".prefab"))
             {
-                var go = (GameObject)Cached(file + ".prefab", f => PrefabLoader.Load(f, path));
-                return component ? go.GetComponent(type) : go;
+                return Cached(file + ".prefab", f => PrefabLoader.Load(f, path));
             }
             if (type.IsAssignableFrom(typeof(TextAsset)))
             {
-                foreach (string ext in new[] { ".json", ".txt", ".bytes" })
+                foreach (string ext in new[] { ".json", ".txt" })
                 {
                     if (File.Exists(file + ext))
                     {
@@ -148,19 +146,11 @@ namespace UnityEngine
             {
                 go.tag = v.GetString();
             }
-            if (node.TryGetProperty("layer", out v))
-            {
-                go.layer = v.ValueKind == JsonValueKind.Number ? v.GetInt32() : LayerMask.NameToLayer(v.GetString());
-            }
             Transform t = go.transform;
             if (node.TryGetProperty("position", out v))
             {
                 // For a RectTransform this is its anchored position.
                 t.m_localPosition = (Vector3)Convert(v, typeof(Vector3), null, path);
-            }
-            if (node.TryGetProperty("rotation", out v))
-            {
-                t.m_localRotation = Quaternion.Euler((Vector3)Convert(v, typeof(Vector3), null, path));
             }
             if (node.TryGetProperty("scale", out v))
             {
@@ -248,23 +238,13 @@ namespace UnityEngine
         {
             switch (v.ValueKind)
             {
-                case JsonValueKind.Null:
-                    return null;
                 case JsonValueKind.True:
                 case JsonValueKind.False:
                     return v.GetBoolean();
                 case JsonValueKind.Number:
-                    return type.IsEnum ? Enum.ToObject(type, v.GetInt32())
-                        : System.Convert.ChangeType(v.GetDouble(), type == typeof(object) ? typeof(double) : type, CultureInfo.InvariantCulture);
+                    return System.Convert.ChangeType(v.GetDouble(), type, CultureInfo.InvariantCulture);
                 case JsonValueKind.String:
                     return ConvertString(v.GetString(), type, root, path);
-                case JsonValueKind.Object:
-                    object o = Activator.CreateInstance(type);
-                    foreach (JsonProperty p in v.EnumerateObject())
-                    {
-                        SetMember(o, p.Name, p.Value, root, path);
-                    }
-                    return o;
             }
             // An array.
             var items = new List<JsonElement>(v.EnumerateArray());
@@ -280,10 +260,6 @@ namespace UnityEngine
             if (type == typeof(Color))
             {
                 return new Color(F(0, 0), F(1, 0), F(2, 0), F(3, 1));
-            }
-            if (type == typeof(Quaternion))
-            {
-                return Quaternion.Euler(F(0, 0), F(1, 0), F(2, 0));
             }
             if (type.IsArray)
             {
@@ -343,7 +319,7 @@ namespace UnityEngine
                 }
                 return found;
             }
-            if (type == typeof(string) || type == typeof(object))
+            if (type == typeof(string))
             {
                 return s;
             }

@@ -1,11 +1,10 @@
 // Stand-in for Unity's Transform and RectTransform (parent chain, local and world values, children)
 // and RectTransformUtility.
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal Vector3 m_localPosition;   // for a RectTransform: anchoredPosition3D
         internal Quaternion m_localRotation = Quaternion.identity;
@@ -193,11 +192,6 @@ namespace UnityEngine
             SetSiblingIndex(int.MaxValue);
         }
 
-        public IEnumerator GetEnumerator()
-        {
-            return m_children.ToArray().GetEnumerator();
-        }
-
         // Copies the local values of another transform (used by Instantiate).
         internal virtual void CopyLocal(Transform src)
         {
@@ -211,9 +205,11 @@ namespace UnityEngine
     // the anchored position; localPosition adds the anchor reference point in the parent's rect.
     public class RectTransform : Transform
     {
+        // Unity's default pivot, the centre; nothing here sets another.
+        static readonly Vector2 s_pivot = new Vector2(0.5f, 0.5f);
+
         public Vector2 anchorMin { get; set; } = new Vector2(0.5f, 0.5f);
         public Vector2 anchorMax { get; set; } = new Vector2(0.5f, 0.5f);
-        public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
         public Vector2 sizeDelta { get; set; } = new Vector2(100, 100);
 
         public Vector2 anchoredPosition
@@ -255,8 +251,8 @@ namespace UnityEngine
                 return Vector2.zero;
             }
             Rect pr = p.rect;
-            return new Vector2(pr.x + pr.width * (anchorMin.x + (anchorMax.x - anchorMin.x) * pivot.x),
-                pr.y + pr.height * (anchorMin.y + (anchorMax.y - anchorMin.y) * pivot.y));
+            return new Vector2(pr.x + pr.width * (anchorMin.x + (anchorMax.x - anchorMin.x) * s_pivot.x),
+                pr.y + pr.height * (anchorMin.y + (anchorMax.y - anchorMin.y) * s_pivot.y));
         }
 
         public Rect rect
@@ -264,29 +260,29 @@ namespace UnityEngine
             get
             {
                 Vector2 size = sizeDelta + Vector2.Scale(anchorMax - anchorMin, ParentSize());
-                return new Rect(-pivot.x * size.x, -pivot.y * size.y, size.x, size.y);
+                return new Rect(-s_pivot.x * size.x, -s_pivot.y * size.y, size.x, size.y);
             }
         }
 
         public Vector2 offsetMin
         {
-            get { return anchoredPosition - Vector2.Scale(sizeDelta, pivot); }
+            get { return anchoredPosition - Vector2.Scale(sizeDelta, s_pivot); }
             set
             {
                 Vector2 d = value - offsetMin;
                 sizeDelta -= d;
-                anchoredPosition += Vector2.Scale(d, Vector2.one - pivot);
+                anchoredPosition += Vector2.Scale(d, Vector2.one - s_pivot);
             }
         }
 
         public Vector2 offsetMax
         {
-            get { return anchoredPosition + Vector2.Scale(sizeDelta, Vector2.one - pivot); }
+            get { return anchoredPosition + Vector2.Scale(sizeDelta, Vector2.one - s_pivot); }
             set
             {
                 Vector2 d = value - offsetMax;
                 sizeDelta += d;
-                anchoredPosition += Vector2.Scale(d, pivot);
+                anchoredPosition += Vector2.Scale(d, s_pivot);
             }
         }
 
@@ -296,7 +292,6 @@ namespace UnityEngine
             var r = (RectTransform)src;
             anchorMin = r.anchorMin;
             anchorMax = r.anchorMax;
-            pivot = r.pivot;
             sizeDelta = r.sizeDelta;
         }
     }

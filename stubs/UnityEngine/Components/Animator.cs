@@ -16,20 +16,13 @@ namespace UnityEngine
     {
         readonly List<AnimationEvent> m_events = new List<AnimationEvent>();
 
-        public AnimationClip(string name, float length) : this(name, length, false)
-        {
-        }
-
-        public AnimationClip(string name, float length, bool loop)
+        public AnimationClip(string name, float length)
         {
             this.name = name;
             this.length = length;
-            isLooping = loop;
         }
 
         public float length { get; private set; }
-
-        public bool isLooping { get; private set; }
 
         // A copy of the events, ordered by time.
         public AnimationEvent[] events
@@ -63,9 +56,9 @@ namespace UnityEngine
         }
     }
 
-    // Plays one clip at a time. Each frame its time advances, and an event fires (as
+    // Plays one clip at a time (no clip loops). Each frame its time advances, and an event fires (as
     // SendMessage(functionName, stringParameter) on this object) once its time is reached.
-    public class Animator : Behaviour, IEngineTick
+    public class Animator : Component, IEngineTick
     {
         // Stand-in for the controller: its states; the first is the default state.
         public AnimationClip[] clips;
@@ -131,7 +124,7 @@ namespace UnityEngine
 
         public void EngineTick(float deltaTime)
         {
-            if (m_clip == null || (!m_fresh && !m_clip.isLooping && m_time >= m_clip.length))
+            if (m_clip == null || (!m_fresh && m_time >= m_clip.length))
             {
                 return;
             }
@@ -140,17 +133,13 @@ namespace UnityEngine
             m_fresh = false;
             int plays = m_plays;
             AnimationClip clip = m_clip;
-            float length = clip.length;
-            // A looping clip fires its events on each pass; at most one wrap per frame.
-            bool wrapped = clip.isLooping && length > 0f && to >= length;
-            m_time = wrapped ? to - length : System.Math.Min(to, length);
+            m_time = System.Math.Min(to, clip.length);
             foreach (AnimationEvent e in clip.events)
             {
-                bool due = (e.time > from && e.time <= to) || (wrapped && e.time <= m_time);
-                if (due)
+                if (e.time > from && e.time <= to)
                 {
                     gameObject.SendMessage(e.functionName, e.stringParameter);
-                    if (plays != m_plays || !isActiveAndEnabled)
+                    if (plays != m_plays || !gameObject.activeInHierarchy)
                     {
                         return;
                     }

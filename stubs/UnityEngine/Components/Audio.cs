@@ -14,7 +14,7 @@ namespace UnityEngine
         public float length { get; private set; }
     }
 
-    public class AudioSource : Behaviour, IEngineTick
+    public class AudioSource : Component, IEngineTick
     {
         public AudioClip clip;
         public bool mute;
@@ -48,7 +48,7 @@ namespace UnityEngine
         public void Play()
         {
             m_time = 0f;
-            m_playing = clip != null && isActiveAndEnabled;
+            m_playing = clip != null && gameObject.activeInHierarchy;
             m_heard = false;
         }
 

@@ -1,7 +1,5 @@
-// Stand-in for Unity's rendering components and assets (Renderer, SpriteRenderer, LineRenderer,
-// MeshFilter, Mesh, Material, Canvas): they only hold the values set on them; nothing is drawn.
-using System.Collections.Generic;
-
+// Stand-in for Unity's rendering components and assets (SpriteRenderer, LineRenderer, MeshFilter,
+// Mesh, Material, Canvas): they only hold the values set on them; nothing is drawn.
 namespace UnityEngine
 {
     public class Material : Object
@@ -9,63 +7,38 @@ namespace UnityEngine
         public Color color { get; set; } = Color.white;
     }
 
-    public class Renderer : Component
-    {
-    }
-
-    public class SpriteRenderer : Renderer
+    public class SpriteRenderer : Component
     {
         public Sprite sprite { get; set; }
     }
 
-    public class LineRenderer : Renderer
+    public class LineRenderer : Component
     {
         public int positionCount { get; set; }
     }
 
-    public class Canvas : Behaviour
+    public class Canvas : Component
     {
     }
 
+    // An empty mesh of one submesh: nothing here gives it vertices or triangles.
     public class Mesh : Object
     {
-        readonly List<int[]> m_subMeshes = new List<int[]> { new int[0] };
+        public Vector3[] vertices { get; } = new Vector3[0];
 
-        public Vector3[] vertices { get; set; } = new Vector3[0];
-
-        // All submeshes' triangles; setting it leaves one submesh holding them.
         public int[] triangles
         {
-            get
-            {
-                var all = new List<int>();
-                m_subMeshes.ForEach(all.AddRange);
-                return all.ToArray();
-            }
-            set
-            {
-                m_subMeshes.Clear();
-                m_subMeshes.Add((int[])value.Clone());
-            }
+            get { return new int[0]; }
         }
 
         public int subMeshCount
         {
-            get { return m_subMeshes.Count; }
+            get { return 1; }
         }
 
         public int[] GetTriangles(int submesh)
         {
-            return (int[])m_subMeshes[submesh].Clone();
-        }
-
-        public void SetTriangles(int[] triangles, int submesh)
-        {
-            while (m_subMeshes.Count <= submesh)
-            {
-                m_subMeshes.Add(new int[0]);
-            }
-            m_subMeshes[submesh] = (int[])triangles.Clone();
+            return new int[0];
         }
     }
 
@@ -73,7 +46,7 @@ namespace UnityEngine
     {
         Mesh m_mesh;
 
-        // An empty mesh is made on first read when none is set.
+        // An empty mesh is made on first read.
         public Mesh mesh
         {
             get
@@ -84,7 +57,6 @@ namespace UnityEngine
                 }
                 return m_mesh;
             }
-            set { m_mesh = value; }
         }
     }
 }

@@ -6,7 +6,6 @@ namespace UnityEngine
     {
         // Reaches 1 when the load is done, on a later frame.
         public float progress { get; internal set; }
-        public bool isDone { get; internal set; }
     }
 }
 

@@ -16,15 +16,10 @@ namespace UnityEngine.UI
             get { return GetComponent<Graphic>() as Image; }
         }
 
-        public virtual bool IsInteractable()
-        {
-            return interactable;
-        }
-
-        // Active, enabled and interactable.
+        // Active and interactable.
         protected bool CanPress()
         {
-            return isActiveAndEnabled && IsInteractable();
+            return gameObject.activeInHierarchy && interactable;
         }
     }
 
@@ -173,7 +168,6 @@ namespace UnityEngine.UI
 
     public class ScrollRect : MonoBehaviour
     {
-        public RectTransform content { get; set; }
     }
 
     public class GridLayoutGroup : MonoBehaviour

@@ -11,15 +11,7 @@ namespace UnityEngine.EventSystems
 
     public class PointerEventData : BaseEventData
     {
-        public enum InputButton
-        {
-            Left = 0,
-            Right = 1,
-            Middle = 2
-        }
-
         public Vector2 position;
-        public InputButton button;
     }
 
     public enum EventTriggerType
@@ -28,33 +20,11 @@ namespace UnityEngine.EventSystems
         PointerExit = 1,
         PointerDown = 2,
         PointerUp = 3,
-        PointerClick = 4,
-        Drag = 5,
-        Drop = 6,
-        Scroll = 7,
-        UpdateSelected = 8,
-        Select = 9,
-        Deselect = 10,
-        Move = 11,
-        InitializePotentialDrag = 12,
-        BeginDrag = 13,
-        EndDrag = 14,
-        Submit = 15,
-        Cancel = 16
+        PointerClick = 4
     }
 
     public interface IEventSystemHandler
     {
-    }
-
-    public interface IPointerEnterHandler : IEventSystemHandler
-    {
-        void OnPointerEnter(PointerEventData eventData);
-    }
-
-    public interface IPointerExitHandler : IEventSystemHandler
-    {
-        void OnPointerExit(PointerEventData eventData);
     }
 
     public interface IPointerDownHandler : IEventSystemHandler
@@ -72,9 +42,9 @@ namespace UnityEngine.EventSystems
         void OnPointerClick(PointerEventData eventData);
     }
 
-    // Calls every entry whose eventID matches the pointer event received.
-    public class EventTrigger : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler, IPointerDownHandler,
-        IPointerUpHandler, IPointerClickHandler
+    // Calls every entry whose eventID matches the pointer event received (no pointer enters or
+    // leaves here: a tap is down, up and click).
+    public class EventTrigger : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerClickHandler
     {
         public class TriggerEvent : UnityEvent<BaseEventData>
         {
@@ -105,16 +75,6 @@ namespace UnityEngine.EventSystems
             }
         }
 
-        public virtual void OnPointerEnter(PointerEventData eventData)
-        {
-            Raise(EventTriggerType.PointerEnter, eventData);
-        }
-
-        public virtual void OnPointerExit(PointerEventData eventData)
-        {
-            Raise(EventTriggerType.PointerExit, eventData);
-        }
-
         public virtual void OnPointerDown(PointerEventData eventData)
         {
             Raise(EventTriggerType.PointerDown, eventData);
@@ -137,13 +97,11 @@ namespace UnityEngine.EventSystems
     {
         public delegate void EventFunction<T1>(T1 handler, BaseEventData eventData);
 
-        public static readonly EventFunction<IPointerEnterHandler> pointerEnterHandler = (h, d) => h.OnPointerEnter(d as PointerEventData);
-        public static readonly EventFunction<IPointerExitHandler> pointerExitHandler = (h, d) => h.OnPointerExit(d as PointerEventData);
         public static readonly EventFunction<IPointerDownHandler> pointerDownHandler = (h, d) => h.OnPointerDown(d as PointerEventData);
         public static readonly EventFunction<IPointerUpHandler> pointerUpHandler = (h, d) => h.OnPointerUp(d as PointerEventData);
         public static readonly EventFunction<IPointerClickHandler> pointerClickHandler = (h, d) => h.OnPointerClick(d as PointerEventData);
 
-        // Calls the function on every active and enabled component of target implementing T;
+        // Calls the function on every component of the active target implementing T;
         // true when there was at least one. Exceptions are logged, as the engine does.
         public static bool Execute<T>(GameObject target, BaseEventData eventData, EventFunction<T> functor) where T : IEventSystemHandler
         {
@@ -154,7 +112,7 @@ namespace UnityEngine.EventSystems
             var handlers = new List<T>();
             foreach (Component c in target.m_components)
             {
-                if (c is T h && (!(c is Behaviour b) || b.isActiveAndEnabled))
+                if (c is T h)
                 {
                     handlers.Add(h);
                 }

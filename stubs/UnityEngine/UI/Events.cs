@@ -5,10 +5,8 @@ namespace UnityEngine.Events
 {
     public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
-    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
-    public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
 
-    // Listeners run in the order added; a listener added or removed during Invoke takes effect next time.
+    // Listeners run in the order added; a listener added during Invoke takes effect next time.
     public abstract class UnityEventBase
     {
         internal readonly List<System.Delegate> m_calls = new List<System.Delegate>();
@@ -31,11 +29,6 @@ namespace UnityEngine.Events
             m_calls.Add(call);
         }
 
-        public void RemoveListener(UnityAction call)
-        {
-            m_calls.Remove(call);
-        }
-
         public void Invoke()
         {
             foreach (System.Delegate d in Snapshot())
@@ -50,11 +43,6 @@ namespace UnityEngine.Events
         public void AddListener(UnityAction<T0> call)
         {
             m_calls.Add(call);
-        }
-
-        public void RemoveListener(UnityAction<T0> call)
-        {
-            m_calls.Remove(call);
         }
 
         public void Invoke(T0 arg0)
