@@ -53,14 +53,15 @@ public static class Program
 
         GameObject sprites = new GameObject("SpriteManager");
         SpriteManager sm = sprites.AddComponent<SpriteManager>();
-        Fill(sm.m_bgBottom_spList, "bgBottom", 5);
-        Fill(sm.m_bgTop_spList, "bgTop", 5);
-        Fill(sm.m_levelIcon_spList, "levelIcon", 5);
-        Fill(sm.m_levelClickIcon_spList, "levelClickIcon", 5);
+        // Sized to what the data indexes: background ids of DATA_LEVEL, skin icons, digits.
+        Fill(sm.m_bgBottom_spList, "bgBottom", 3);
+        Fill(sm.m_bgTop_spList, "bgTop", 4);
+        Fill(sm.m_levelIcon_spList, "levelIcon", 4);
+        Fill(sm.m_levelClickIcon_spList, "levelClickIcon", 4);
         Fill(sm.m_roleIcon_spList, "roleIcon", 4);
         Fill(sm.m_roleClickIcon_spList, "roleClickIcon", 4);
-        Fill(sm.m_skin_btnList1, "skinBtn1", 4);
-        Fill(sm.m_skin_btnList2, "skinBtn2", 4);
+        Fill(sm.m_skin_btnList1, "skinBtn1", 3);
+        Fill(sm.m_skin_btnList2, "skinBtn2", 3);
         Fill(sm.m_combo_spList, "combo", 10);
         sm.m_shadow = new Sprite("shadow");
         sm.m_coin1 = new Sprite("coin1");
