@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.IO;
 using Xunit;
 
 namespace Game.Tests
@@ -13,13 +12,17 @@ namespace Game.Tests
         private static readonly double[] Level1 = { 0.9333, 0.9333, 1.1, 1.1, 0.85, 0.85, 1.1833 };
         private static readonly double[] Level2 = { 1.0167, 1.0167 };
 
-        // Starts the game with saved prefs, closes the task window and starts a level from level select.
-        private static List<string> Start(PlayRunner play, string prefs, string levelItem = "Button_Level_Item")
+        // Starts the game at the given level with the tutorial done (unless asked for), closes the
+        // task window and starts that level from level select.
+        private static List<string> Start(PlayRunner play, int level = 1, bool tutorial = false)
         {
-            Directory.CreateDirectory(play.DataPath);
-            File.WriteAllText(Path.Combine(play.DataPath, "playerprefs.json"), prefs);
+            play.SetPrefs(("Data_Player_CurLevel", level));
+            if (!tutorial)
+            {
+                play.SetPrefs(("Data_Teach", 0));
+            }
             return new List<string> { "wait 2.5", "tap Button_OK", "wait 1", "tap Button_singleplay", "wait 1",
-                "tap " + levelItem, "wait 2" };
+                "tap SelectLevel" + (level - 1) + "/Button_Level_Item", "wait 2" };
         }
 
         private static void TakeOff(List<string> s)
@@ -35,16 +38,11 @@ namespace Game.Tests
             }
         }
 
-        private static int Count(string text, string part)
-        {
-            return text.Split(part).Length - 1;
-        }
-
         [Fact]
         public void Job05_SwingGrabsScoreAndMiss()
         {
             PlayRunner play = new PlayRunner();
-            List<string> s = Start(play, "{\"Data_Teach\":0}");
+            List<string> s = Start(play);
             TakeOff(s);
             Grab(s, 0.9333);         // perfect: base 1 x 4
             s.Add("show");
@@ -65,7 +63,7 @@ namespace Game.Tests
             // Level 2: the coin stone pays, the limited-time stone drops the climber after 3 s;
             // on the next try both are spent.
             PlayRunner play = new PlayRunner();
-            List<string> s = Start(play, "{\"Data_Teach\":0,\"Data_Player_CurLevel\":2}", "SelectLevel1/Button_Level_Item");
+            List<string> s = Start(play, 2);
             TakeOff(s);
             Grab(s, Level2);
             Grab(s, 1.1);
@@ -84,7 +82,7 @@ namespace Game.Tests
 
             // Level 3: the immediate stone drops the climber at once.
             play = new PlayRunner();
-            s = Start(play, "{\"Data_Teach\":0,\"Data_Player_CurLevel\":3}", "SelectLevel2/Button_Level_Item");
+            s = Start(play, 3);
             TakeOff(s);
             Grab(s, 0.85, 1.35);
             s.AddRange(new[] { "press", "wait 1.2333", "release", "wait 2.5", "show" });
@@ -97,7 +95,7 @@ namespace Game.Tests
         public void Job07_CheckpointStoredResumedAndCleared()
         {
             PlayRunner play = new PlayRunner();
-            List<string> s = Start(play, "{\"Data_Teach\":0}");
+            List<string> s = Start(play);
             TakeOff(s);
             Grab(s, Level1[0], Level1[1], Level1[2], Level1[3]);
             s.AddRange(new[] { "press", "wait 0.3", "release", "wait 2", "tap Button_FallDeadContinue", "wait 2", "show", "quit" });
@@ -105,7 +103,7 @@ namespace Game.Tests
             Assert.Contains("\"1#0#L1_A#4#1,", play.PrefsText);
             Assert.Contains("Scrollbar_Progress2 [scrollbar]: 0.594", output.Substring(output.LastIndexOf("> show")));
 
-            s = new List<string> { "wait 2.5", "tap Button_OK", "wait 1", "tap Button_singleplay", "wait 1", "tap Button_Level_Item", "wait 2" };
+            s = Start(play);
             Grab(s, Level1[4], Level1[5], Level1[6]);
             s.AddRange(new[] { "wait 3", "show" });
             output = play.Run(s.ToArray());
@@ -117,7 +115,7 @@ namespace Game.Tests
         public void Job08_FallSettlementButtons()
         {
             PlayRunner play = new PlayRunner();
-            List<string> s = Start(play, "{\"Data_Teach\":0}");
+            List<string> s = Start(play);
             string[] fall = { "press", "wait 0.1", "release", "wait 1.5", "press", "wait 0.3", "release", "wait 2" };
             s.AddRange(fall);
             s.AddRange(new[] { "show", "tap Button_FallDeadContinue", "wait 2", "show" });
@@ -140,7 +138,7 @@ namespace Game.Tests
         public void Job09_WinUnlocksAndContinues()
         {
             PlayRunner play = new PlayRunner();
-            List<string> s = Start(play, "{\"Data_Teach\":0}");
+            List<string> s = Start(play);
             TakeOff(s);
             Grab(s, Level1);
             s.AddRange(new[] { "wait 3", "show", "tap Button_SingleVictoryContinue", "wait 2.5" });
@@ -159,7 +157,7 @@ namespace Game.Tests
         public void Job10_TaskProgressFromARun()
         {
             PlayRunner play = new PlayRunner();
-            List<string> s = Start(play, "{\"Data_Teach\":0}");
+            List<string> s = Start(play);
             TakeOff(s);
             Grab(s, Level1[0], Level1[1], Level1[2]);
             s.AddRange(new[] { "press", "wait 0.3", "release", "wait 2", "tap WndSettlement(Clone)/Button_Home", "wait 5", "show" });
@@ -175,7 +173,7 @@ namespace Game.Tests
         public void Job12_TutorialSteps()
         {
             PlayRunner play = new PlayRunner();
-            List<string> s = Start(play, "{}");
+            List<string> s = Start(play, 1, true);
             TakeOff(s);
             s.AddRange(new[] { "show", "press", "wait 2", "show", "release", "wait 1", "show" });
             Grab(s, Level1[1]);
@@ -197,7 +195,7 @@ namespace Game.Tests
         public void Job13_AutoPlay()
         {
             PlayRunner play = new PlayRunner();
-            List<string> s = Start(play, "{\"Data_Teach\":0}");
+            List<string> s = Start(play);
             s.Insert(3, "key A");
             TakeOff(s);
             s.AddRange(new[] { "wait 24", "show" });
@@ -205,7 +203,7 @@ namespace Game.Tests
 
             Assert.Contains("打开自动", output);
             Assert.Contains("Text_SingleVictoryScore", output);
-            Assert.Equal(0, Count(output, "Text_FallDeadScore"));
+            Assert.DoesNotContain("Text_FallDeadScore", output);
         }
     }
 }
