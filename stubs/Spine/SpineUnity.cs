@@ -12,7 +12,8 @@ namespace Spine.Unity
         internal readonly Skeleton skeleton;
         internal readonly AnimationState state;
 
-        internal SkeletonRig(string dataPath, string owner)
+        // Loads the skeleton and applies the initial skin (an unknown one throws, as in Spine).
+        internal SkeletonRig(string dataPath, string skinName, string owner)
         {
             TextAsset json = string.IsNullOrEmpty(dataPath) ? null : Resources.Load<TextAsset>(dataPath);
             if (json == null)
@@ -23,12 +24,7 @@ namespace Spine.Unity
             SkeletonData data = SkeletonData.Get(json);
             skeleton = new Skeleton(data);
             state = new AnimationState(data);
-        }
-
-        // Applies the initial skin (an unknown one throws, as in Spine).
-        internal void Begin(string skinName)
-        {
-            skeleton?.SetSkin(skinName);
+            skeleton.SetSkin(skinName);
         }
     }
 
@@ -40,23 +36,10 @@ namespace Spine.Unity
 
         SkeletonRig m_rig;
 
+        // Loaded once, with initialSkinName applied.
         SkeletonRig Rig
         {
-            get
-            {
-                Initialize();
-                return m_rig;
-            }
-        }
-
-        // Loads the skeleton once and applies initialSkinName.
-        void Initialize()
-        {
-            if (m_rig == null)
-            {
-                m_rig = new SkeletonRig(skeletonDataAsset, name);
-                m_rig.Begin(initialSkinName);
-            }
+            get { return m_rig ?? (m_rig = new SkeletonRig(skeletonDataAsset, initialSkinName, name)); }
         }
 
         public Skeleton skeleton
@@ -81,7 +64,7 @@ namespace Spine.Unity
 
         void Awake()
         {
-            Initialize();
+            _ = Rig;
         }
 
         public void EngineTick(float deltaTime)
@@ -98,23 +81,10 @@ namespace Spine.Unity
 
         SkeletonRig m_rig;
 
+        // Loaded once, with initialSkinName applied.
         SkeletonRig Rig
         {
-            get
-            {
-                Initialize();
-                return m_rig;
-            }
-        }
-
-        // Loads the skeleton once and applies initialSkinName.
-        void Initialize()
-        {
-            if (m_rig == null)
-            {
-                m_rig = new SkeletonRig(skeletonDataAsset, name);
-                m_rig.Begin(initialSkinName);
-            }
+            get { return m_rig ?? (m_rig = new SkeletonRig(skeletonDataAsset, initialSkinName, name)); }
         }
 
         public Skeleton Skeleton
@@ -129,7 +99,7 @@ namespace Spine.Unity
 
         void Awake()
         {
-            Initialize();
+            _ = Rig;
         }
 
         public void EngineTick(float deltaTime)
