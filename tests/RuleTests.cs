@@ -150,6 +150,11 @@ namespace Game.Tests
             CircleArea a = new CircleArea { o = Vector2.zero, r = 2f };
             Assert.False(Helper.Circle(a, new CircleArea { o = new Vector2(5f, 0f), r = 3f }));
             Assert.True(Helper.Circle(a, new CircleArea { o = new Vector2(4.9f, 0f), r = 3f }));
+
+            MeshFilter filter = new GameObject("m").AddComponent<MeshFilter>();
+            filter.mesh = new Mesh { vertices = new[] { Vector3.zero, new Vector3(3f, 0f, 0f), new Vector3(0f, 4f, 0f), new Vector3(3f, 4f, 0f) }, triangles = new[] { 0, 1, 2, 1, 3, 2 } };
+            Assert.Equal(12f, Helper.CalculateSumArea(filter, Vector3.one), 3);
+            Assert.Equal(24f, Helper.CalculateSumArea(filter, new Vector3(2f, 1f, 1f)), 3);
         }
 
         [Fact]

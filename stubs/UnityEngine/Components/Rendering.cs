@@ -1,5 +1,6 @@
 // Stand-in for Unity's rendering components and assets (SpriteRenderer, LineRenderer, MeshFilter,
-// Mesh, Material, Canvas): they only hold the values set on them; nothing is drawn.
+// Mesh, Material, Canvas): they only hold the values set on them (a mesh its vertices and
+// triangles); nothing is drawn.
 namespace UnityEngine
 {
     public class Material : Object
@@ -21,15 +22,13 @@ namespace UnityEngine
     {
     }
 
-    // An empty mesh of one submesh: nothing here gives it vertices or triangles.
+    // A mesh of one submesh: it keeps the vertices and triangles set on it, and GetTriangles(0)
+    // gives those triangles.
     public class Mesh : Object
     {
-        public Vector3[] vertices { get; } = new Vector3[0];
+        public Vector3[] vertices { get; set; } = new Vector3[0];
 
-        public int[] triangles
-        {
-            get { return new int[0]; }
-        }
+        public int[] triangles { get; set; } = new int[0];
 
         public int subMeshCount
         {
@@ -38,7 +37,7 @@ namespace UnityEngine
 
         public int[] GetTriangles(int submesh)
         {
-            return new int[0];
+            return triangles;
         }
     }
 
@@ -46,7 +45,7 @@ namespace UnityEngine
     {
         Mesh m_mesh;
 
-        // An empty mesh is made on first read.
+        // An empty mesh is made on first read, unless one was set.
         public Mesh mesh
         {
             get
@@ -57,6 +56,7 @@ namespace UnityEngine
                 }
                 return m_mesh;
             }
+            set { m_mesh = value; }
         }
     }
 }
