@@ -91,14 +91,14 @@ public class AdLauncher : MonoBehaviour {
 
 
     /// <summary>
-    /// With no network the callback gets e_notnetwork, but execution goes on, so if an ad is still
-    /// cached the callback may fire a second time with the play result.
+    /// With no network the callback gets e_notnetwork only and no ad is played.
     /// </summary>
     public void playAdsCanStop(DlgPlayAdsResult callback) {
         if (Application.internetReachability == NetworkReachability.NotReachable) {
             if (callback != null) {
                 callback(EAdFinishState.e_notnetwork);
             }
+            return;
         }
         if (AdMng.Instence.isPlayable(EAdType.e_canStopAble)) {
             // Only one pending callback is kept; a second play before the first finishes replaces
@@ -118,6 +118,7 @@ public class AdLauncher : MonoBehaviour {
             if (callback != null) {
                 callback(EAdFinishState.e_notnetwork);
             }
+            return;
         }
         if (AdMng.Instence.isPlayable(EAdType.e_canNotStopAble)) {
             m_playAdsCanNotStopCb = callback;

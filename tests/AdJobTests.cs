@@ -26,8 +26,8 @@ namespace Game.Tests
         public void AdsRotateRetryAndPlayFromTheTestScreen()
         {
             string screen = "send TestMyAds ";
-            List<string> parts = Parts(new PlayRunner().Run("wait 17", "wait 1", "spawn Test/TestMyAds",
-                screen + "OnClickPlayAdsCanStop", "ads fill on", screen + "OnClickGetAdsCanStop",
+            List<string> parts = Parts(new PlayRunner().Run("wait 17", "wait 1", "spawn Test/TestMyAds", "network off",
+                screen + "OnClickPlayAdsCanStop", "network on", "ads fill on", screen + "OnClickGetAdsCanStop",
                 screen + "OnClickPlayAdsCanStop", "ad complete", screen + "OnClickPlayAdsCanStop", "ad skip",
                 screen + "OnClickPlayAdsCanStop", "ad problem", "ad complete", "show", screen + "clearDebugLog",
                 screen + "OnClickGetAdsCanNotStop", screen + "OnClickPlayAdsCanNotStop", "ad complete",
@@ -41,13 +41,14 @@ namespace Game.Tests
                 Assert.Equal(new[] { "Fb@0.0", "Google@1.5", "U3d@3.0", "Fb@4.5", "Google@6.0", "U3d@7.5" }, tried);
                 Assert.Contains("fetches " + kind + " at 17.5 s", parts[1]);
             }
-            // A problem plays the next fetched ad at once.
-            Assert.Contains("shows interstitial ad", parts[11]);
-            Assert.Contains("shows rewarded ad", parts[21]);
-            Assert.Contains("Text_log1: \"没有插屏广告\"\n  Text_log2: \"插屏广告播放完成\"\n  Text_log3: \"插屏广告播放完成\"\n"
-                + "  Text_log4: \"插屏广告播放异常\"\n", Spawned(parts[13], "TestMyAds"));
-            Assert.Contains("Text_log1: \"激励广告播放完成\"\n  Text_log2: \"激励广告播放跳过\"\n  Text_log3: \"激励广告播放异常\"\n"
-                + "  Text_log4: \"没有网络\"\n  Text_log5: \"激励广告播放完成\"\n", Spawned(parts[26], "TestMyAds"));
+            // A problem plays the next fetched ad at once; offline, the only answer is no network.
+            Assert.Contains("shows interstitial ad", parts[13]);
+            Assert.Contains("shows rewarded ad", parts[23]);
+            Assert.Contains("no ad is showing", parts[27]);
+            Assert.Contains("Text_log1: \"没有网络\"\n  Text_log2: \"插屏广告播放完成\"\n  Text_log3: \"插屏广告播放完成\"\n"
+                + "  Text_log4: \"插屏广告播放异常\"\n", Spawned(parts[15], "TestMyAds"));
+            Assert.EndsWith("Text_log1: \"激励广告播放完成\"\n  Text_log2: \"激励广告播放跳过\"\n  Text_log3: \"激励广告播放异常\"\n"
+                + "  Text_log4: \"没有网络\"\n", Spawned(parts[28], "TestMyAds"));
         }
 
         [Fact]
@@ -205,6 +206,23 @@ namespace Game.Tests
             Run(0.2f);
             Assert.True(effect != null && !effect.gameObject.activeSelf);
             Assert.Same(effect.gameObject, Singleton<ObjectPoolManager>.Instance.GetPool(Fx).Spawn(true));
+        }
+
+        [Fact]
+        public void EffectRemovedEarlyLeavesItsPooledObjectToTheNextUse()
+        {
+            Singleton<ObjectPoolManager>.Instance.Destroy();
+            Singleton<TimerManager>.Instance.Destroy();
+            UEffectManager effects = new UEffectManager();
+            GameObject unit = new GameObject("unit");
+            UEffect first = effects.PlayEffectInUnit(Fx, true, unit, true, Vector3.one, 0.5f);
+            effects.DestroyEffect(first);
+            UEffect second = effects.PlayEffectInUnit(Fx, true, unit, true, Vector3.one, 2f);
+            Assert.Same(first, second);
+            Singleton<TimerManager>.Instance.Update(1f);
+            Assert.True(second.gameObject.activeSelf);
+            Singleton<TimerManager>.Instance.Update(1f);
+            Assert.False(second.gameObject.activeSelf);
         }
     }
 }

@@ -116,6 +116,7 @@ namespace Game.Tests
             Helper.WriterJsonValue(ref writer, "i", 42);
             Helper.WriterJsonValue(ref writer, "l", new List<string> { "a", "b" });
             Helper.WriterJsonValue(ref writer, "vl", new List<Vector3> { new Vector3(1, 2, 3), new Vector3(4, 5, 6) });
+            Helper.WriterJsonValue(ref writer, "c", new Color(1f, 0.2f, 0f, 0.5f));
             writer.WriteObjectEnd();
 
             JsonData jd = JsonMapper.ToObject(writer.ToString());
@@ -124,6 +125,9 @@ namespace Game.Tests
             Assert.Equal(42, Helper.GetIntByJson(jd["i"]));
             Assert.Equal(new List<string> { "a", "b" }, Helper.GetListStringByJson(jd["l"]));
             Assert.Equal(new Vector3(4, 5, 6), Helper.GetListVector3ByJson(jd["vl"])[1]);
+            Color c = Helper.GetColorByJson(jd["c"]);
+            Assert.Equal(0.2f, c.g, 3);
+            Assert.Equal(0.5f, c.a, 3);
         }
 
         [Fact]
@@ -173,6 +177,66 @@ namespace Game.Tests
             Assert.Equal("01:02:05", text.text);
             Helper.showTimeFormat(text, 0f);
             Assert.Equal("00:00:00", text.text);
+        }
+    }
+
+    public class ScreenRuleTests : EngineTest
+    {
+        private static GameObject Spawn(string path)
+        {
+            return UnityEngine.Object.Instantiate(Resources.Load(path) as GameObject);
+        }
+
+        [Fact]
+        public void SecondLauncherIsDestroyedBeforeItStarts()
+        {
+            GameObject first = new GameObject("GameLancher");
+            first.AddComponent<GameLancher>();
+            first.SetActive(false);
+            GameObject second = new GameObject("GameLancher");
+            second.AddComponent<GameLancher>();
+            TextWriter console = Console.Out;
+            StringWriter log = new StringWriter();
+            Console.SetOut(log);
+            try
+            {
+                Engine.RunFrame(1 / 60f);
+            }
+            finally
+            {
+                Console.SetOut(console);
+            }
+            Assert.True(second == null);
+            Assert.DoesNotContain("initSdk", log.ToString());
+            Assert.Same(first.GetComponent<GameLancher>(), GameLancher.Instance);
+        }
+
+        [Fact]
+        public void ItemKeepsItsLayoutPlaceUnderAMovedParent()
+        {
+            GameObject wnd = Spawn("UI/WndTask");
+            wnd.transform.position = new Vector3(40f, 500f, 0f);
+            Item_Task item = new Item_Task(null, wnd.transform.Find("ItemTaskContent").gameObject, "ItemTask0", 0, new TaskData());
+            Assert.Equal(Vector3.zero, item.WndObject.transform.localPosition);
+        }
+
+        [Fact]
+        public void HomeStartSwapsTheIdleBackgroundForTheStartOne()
+        {
+            Singleton<PlayerDataManager>.Instance.Init();
+            GameObject home = Spawn("UI/WndHome");
+            RectTransform idle = (RectTransform)home.transform.Find("Node_Bg1");
+            RectTransform start = (RectTransform)home.transform.Find("Node_Bg2");
+            WndHomeRolePlay play = home.AddComponent<WndHomeRolePlay>();
+            play.init(idle, start, home.transform.Find("Spine_Role").GetComponent<Spine.Unity.SkeletonGraphic>(),
+                home.transform.Find("Image_Shadow").GetComponent<Image>());
+            play.play("1");
+            for (int i = 0; i < 66; ++i)
+            {
+                Engine.RunFrame(1 / 60f);
+            }
+            Assert.False(idle.gameObject.activeSelf);
+            Assert.True(start.gameObject.activeSelf);
         }
     }
 

@@ -25,11 +25,12 @@ namespace JALMEDEX
             if (Instance != null)
             {
                 Debug.LogWarning("GameLancher Instance != null");
+                Destroy(gameObject);
                 return;
             }
             Instance = this;
-            // Only the first instance registers and persists; later copies log a warning and do
-            // nothing more.
+            // Only the first instance registers and persists; later copies log a warning and are
+            // destroyed before their Start.
             Application.targetFrameRate = 60;
             DontDestroyOnLoad(this);
         }
@@ -130,7 +131,8 @@ namespace JALMEDEX
                 m_game_mng.AddComponent<GameManager>();
             }
 
-            // Replaces the object created in initUiPre with a new instance before calling init.
+            // Releases the object created in initUiPre and calls init on a new instance.
+            m_java.Dispose();
             m_java = new AndroidJavaObject("com.u3d.dramenex.unityAndroid.Views.Unity1Android");
             var callback = new ImgCallBack();
             m_java.Call("init", "{\"AdId\":\"YOUR_AD_ID\", \"Ad_Type\":002, \"Ad_Location\":1}", callback);

@@ -674,10 +674,11 @@ namespace JALMEDEX
             {
                 writer.WriteObjectStart();
                 {
-                    WriterJsonValue(ref writer, "r", value.r);
-                    WriterJsonValue(ref writer, "g", value.g);
-                    WriterJsonValue(ref writer, "b", value.b);
-                    WriterJsonValue(ref writer, "a", value.a);
+                    // Channels are stored on the 0-255 scale that GetColorByJson reads.
+                    WriterJsonValue(ref writer, "r", value.r * 255.0f);
+                    WriterJsonValue(ref writer, "g", value.g * 255.0f);
+                    WriterJsonValue(ref writer, "b", value.b * 255.0f);
+                    WriterJsonValue(ref writer, "a", value.a * 255.0f);
                 }
                 writer.WriteObjectEnd();
             }

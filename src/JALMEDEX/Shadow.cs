@@ -34,8 +34,8 @@ public class Shadow : MonoBehaviour
                 m_time -= Time.deltaTime;
                 if (m_time <= 0)
                 {
-                    // z is set to 0 while the per-frame steps add or subtract 1 on z.
-                    transform.localScale = new Vector3(m_max, m_max, 0);
+                    // Only x and y pulse; z keeps its value.
+                    transform.localScale = new Vector3(m_max, m_max, transform.localScale.z);
                     m_in = 2;
                     m_time = m_small_time;
                     // Shrink speed covers the full m_max over m_small_time (1.3/0.32 ≈ 4.06 per
@@ -44,7 +44,7 @@ public class Shadow : MonoBehaviour
                     m_speed = transform.localScale.x / m_time;
                     return;
                 }
-                transform.localScale += new Vector3(m_speed * Time.deltaTime, m_speed * Time.deltaTime, 1);
+                transform.localScale += new Vector3(m_speed * Time.deltaTime, m_speed * Time.deltaTime, 0);
             }
         }
         else if (m_in == 2)
@@ -54,11 +54,11 @@ public class Shadow : MonoBehaviour
                 m_time -= Time.deltaTime;
                 if (m_time <= 0)
                 {
-                    transform.localScale = new Vector3(m_min, m_min, 0);
+                    transform.localScale = new Vector3(m_min, m_min, transform.localScale.z);
                     m_in = 0;
                     return;
                 }
-                transform.localScale -= new Vector3(m_speed * Time.deltaTime, m_speed * Time.deltaTime, 1);
+                transform.localScale -= new Vector3(m_speed * Time.deltaTime, m_speed * Time.deltaTime, 0);
             }
         }
     }

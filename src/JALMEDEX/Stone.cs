@@ -322,7 +322,7 @@ namespace JALMEDEX
                         else
                         {
                             // 小球死亡
-                            m_owner.death();
+                            player.death();
                         }
                     }
                     break;
@@ -340,7 +340,7 @@ namespace JALMEDEX
                         else
                         {
                             // 小球死亡
-                            m_owner.death();
+                            player.death();
                         }
                     }
                     break;

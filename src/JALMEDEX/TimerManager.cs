@@ -65,6 +65,11 @@ namespace JALMEDEX
             return timer;
         }
 
+        public void RemoveTimer(Timer timer)
+        {
+            m_timers.Remove(timer);
+        }
+
         public void Update(float fTick)
         {
             // 回调里新加的定时器从下一帧开始计时

@@ -115,6 +115,8 @@ namespace JALMEDEX
     public class UEffectManager : Singleton<UEffectManager>
     {
         List<UEffect> mEffectList = new List<UEffect>();
+        // 延时移除的定时器：特效提前移除时一并取消
+        Dictionary<UEffect, Timer> mTimerDic = new Dictionary<UEffect, Timer>();
 
         /// <summary>
         /// Pooled effects go back to their pool and the rest are destroyed, then the list is
@@ -122,6 +124,11 @@ namespace JALMEDEX
         /// </summary>
         public void Destroy()
         {
+            foreach (Timer timer in mTimerDic.Values)
+            {
+                Singleton<TimerManager>.Instance.RemoveTimer(timer);
+            }
+            mTimerDic.Clear();
             foreach (UEffect effect in mEffectList)
             {
                 if (effect != null)
@@ -145,6 +152,12 @@ namespace JALMEDEX
             {
                 return;
             }
+            Timer timer;
+            if (mTimerDic.TryGetValue(effect, out timer))
+            {
+                Singleton<TimerManager>.Instance.RemoveTimer(timer);
+                mTimerDic.Remove(effect);
+            }
             mEffectList.Remove(effect);
             if (effect.Pool != null)
             {
@@ -162,6 +175,7 @@ namespace JALMEDEX
         public void TimerDestroyEffect(params object[] param)
         {
             UEffect effect = (UEffect)param[0];
+            mTimerDic.Remove(effect);
             mEffectList.Remove(effect);
             if (effect.Pool != null)
             {
@@ -203,7 +217,10 @@ namespace JALMEDEX
             Vector3 pos, Quaternion rotation, bool effectPool, float deTime = 0, bool active = true)
         {
             GameObject go = LoadEffectObj(name, pool, active);
-            // A null go from LoadEffectObj throws here, so the effect asset must exist.
+            if (go == null)
+            {
+                return null;
+            }
             UEffect effect = go.GetComponent<UEffect>();
             if (effect == null)
             {
@@ -229,6 +246,10 @@ namespace JALMEDEX
             Vector3 pos, bool effectPool, float deTime = 0, bool active = true)
         {
             GameObject go = LoadEffectObj(name, pool, active);
+            if (go == null)
+            {
+                return null;
+            }
             UEffect effect = go.GetComponent<UEffect>();
             if (effect == null)
             {
@@ -250,6 +271,10 @@ namespace JALMEDEX
             float deTime, bool active = true)
         {
             GameObject go = LoadEffectObj(name, pool, active);
+            if (go == null)
+            {
+                return;
+            }
             UEffect effect = go.GetComponent<UEffect>();
             if (effect == null)
             {
@@ -263,7 +288,7 @@ namespace JALMEDEX
             }
             else
             {
-                Singleton<TimerManager>.Instance.AddTimer(deTime, false, 0, TimerDestroyEffect, effect);
+                mTimerDic[effect] = Singleton<TimerManager>.Instance.AddTimer(deTime, false, 0, TimerDestroyEffect, effect);
             }
             // Rotates the unit's forward about world up by angle degrees, then moves dis along it.
             Vector3 dir = Quaternion.AngleAxis(angle, new Vector3(0, 1, 0)) * unit.transform.forward;
@@ -284,6 +309,10 @@ namespace JALMEDEX
             GameObject dummy, Quaternion rotation, bool effectPool, float deTime = 0, bool active = true)
         {
             GameObject go = LoadEffectObj(name, pool, active);
+            if (go == null)
+            {
+                return;
+            }
             UEffect effect = go.GetComponent<UEffect>();
             if (effect == null)
             {
@@ -297,7 +326,7 @@ namespace JALMEDEX
             }
             else
             {
-                Singleton<TimerManager>.Instance.AddTimer(deTime, false, 0, TimerDestroyEffect, effect);
+                mTimerDic[effect] = Singleton<TimerManager>.Instance.AddTimer(deTime, false, 0, TimerDestroyEffect, effect);
             }
             go.transform.position = dummy.transform.position;
             go.transform.rotation = rotation;
@@ -310,6 +339,10 @@ namespace JALMEDEX
             Action<UEffect> finishHandler = null,Timer.TimerAction finishTimerHandler = null)
         {
             GameObject go = LoadEffectObj(name, pool, active);
+            if (go == null)
+            {
+                return null;
+            }
             UEffect effect = go.GetComponent<UEffect>();
             if (effect == null)
             {
@@ -325,7 +358,7 @@ namespace JALMEDEX
             }
             else
             {
-                Singleton<TimerManager>.Instance.AddTimer(deTime, false, 0, TimerDestroyEffect, effect);
+                mTimerDic[effect] = Singleton<TimerManager>.Instance.AddTimer(deTime, false, 0, TimerDestroyEffect, effect);
             }
             Helper.AddChild(go, dummy);
             mEffectList.Add(effect);
@@ -337,6 +370,10 @@ namespace JALMEDEX
             GameObject unit, bool effectPool, Vector3 scale, float deTime = 0, bool active = true)
         {
             GameObject go = LoadEffectObj(name, pool, active);
+            if (go == null)
+            {
+                return null;
+            }
             UEffect effect = go.GetComponent<UEffect>();
             if (effect == null)
             {
@@ -350,7 +387,7 @@ namespace JALMEDEX
             }
             else
             {
-                Singleton<TimerManager>.Instance.AddTimer(deTime, false, 0, TimerDestroyEffect, effect);
+                mTimerDic[effect] = Singleton<TimerManager>.Instance.AddTimer(deTime, false, 0, TimerDestroyEffect, effect);
             }
             Helper.AddChild(go, unit);
             go.transform.localScale = scale;

@@ -151,7 +151,7 @@ namespace JALMEDEX
             else
             {
                 RectTransform rect = mWndObject.GetComponent<RectTransform>();
-                rect.SetParent(parent.transform);
+                rect.SetParent(parent.transform, false);
                 rect.localScale = new Vector3(1.0f, 1.0f, 1.0f);
             }
         }

@@ -45,8 +45,8 @@ namespace JALMEDEX {
                     m_time -= Time.deltaTime;
                     if (m_time <= 0) {
                         m_time = 0;
-                        //显示待机节点
-                        m_node_bg1.gameObject.SetActive(true);
+                        //隐藏待机节点
+                        m_node_bg1.gameObject.SetActive(false);
                         //显示开始节点
                         m_node_bg2.gameObject.SetActive(true);
                     }

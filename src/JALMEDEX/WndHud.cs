@@ -212,7 +212,10 @@ namespace JALMEDEX {
                     // Switches to the hidden rest state after 0.333s, once the close animation has
                     // had time to play.
                     Singleton<TimerManager>.Instance.AddTimer(0.333f, false, 0, (param) => {
-                        m_combo_anim.Play("Combo_jing zhi_out");
+                        // A combo shown again meanwhile stays on screen.
+                        if (!m_combo_isShow) {
+                            m_combo_anim.Play("Combo_jing zhi_out");
+                        }
                         
                     });
                 }

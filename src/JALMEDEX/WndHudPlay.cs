@@ -66,9 +66,9 @@ namespace JALMEDEX
                 // curve point per frame, 51 frames in all.
                 m_coin.transform.localPosition = new Vector3(m_curve_points[m_index - 1].x, m_curve_points[m_index - 1].y, -1);
                 m_index++;
-                // The coin is credited only after the final point, so a new playCoin call before
-                // then restarts the flight and that coin is never counted.
-                if (m_index >= m_curve_points.Count)
+                // The coin is credited after the final point; a new playCoin call before then
+                // credits it at once and restarts the flight.
+                if (m_index > m_curve_points.Count)
                 {
                     m_is_play = false;
                     m_coin.gameObject.SetActive(false);
@@ -109,6 +109,11 @@ namespace JALMEDEX
 
         public void playCoin(Vector3 pos)
         {
+            if (m_is_play)
+            {
+                Singleton<LevelManager>.Instance.att_player.att_coin++;
+                Singleton<PlayerDataManager>.Instance.addCoin(1);
+            }
             m_coin.gameObject.SetActive(true);
             m_coin.gameObject.transform.localPosition = Helper.WorldPointToUILocalPoint(pos, m_node_coinPlay, Singleton<UIManager>.Instance.UICamera_Front);
 

@@ -31,7 +31,8 @@ namespace JALMEDEX
                 m_time += Time.deltaTime;
                 if(m_time >= m_t)
                 {
-                    m_cur_coin++;
+                    // As many steps as fit in the frame, so the count ends within 1 s.
+                    m_cur_coin = Mathf.Min(m_coin, m_cur_coin + (int)(m_time / m_t));
                     m_coin_text.text = "+" + m_cur_coin;
 
                     m_time = 0;

@@ -184,9 +184,10 @@ namespace JALMEDEX
                     }
                     // The slot finishes when the last coin, which has the most points, runs out.
                     // The reward is paid only then.
-                    if (m_index[i] >= points[points.Count-1].Count)
+                    if (m_index[i] > points[points.Count-1].Count)
                     {
                         m_is_play[i] = false;
+                        m_is_action = System.Array.IndexOf(m_is_play, true) >= 0;
                         m_nodes[i].gameObject.SetActive(false);
                         if (m_datas[i] != null)
                         {
@@ -249,9 +250,9 @@ namespace JALMEDEX
                     curvePoints.Add(m_nodes[index].gameObject.transform.position);
 
                     Vector3 col = Window<WndTask>.Instance.att_coinIcon.transform.position - m_nodes[index].gameObject.transform.position;
-                    // Mathf.Cos expects radians, while AngleAxis below uses degrees. The same
-                    // angle value is used as both.
-                    float h = (col.magnitude / 2) / Mathf.Cos(angle);
+                    // The angle is in degrees, as AngleAxis below takes it; Mathf.Cos takes
+                    // radians.
+                    float h = (col.magnitude / 2) / Mathf.Cos(angle * Mathf.Deg2Rad);
 
                     // The start-to-icon direction is turned by the angle about the back axis to
                     // bend the path. p1 to p3 lie along this turn and then head toward the icon.
@@ -296,6 +297,7 @@ namespace JALMEDEX
                 }
             }
             m_is_play[index] = true;
+            m_is_action = true;
             // This starts at 1 to match the index-minus-one read in Update.
             m_index[index] = 1;
             m_nodes[index].gameObject.SetActive(true);

@@ -96,6 +96,9 @@ namespace drarebex {
         /// Checks the current stage only; an ad cached by another stage is not seen.
         /// </summary>
         public bool isPlayable() {
+            if (m_stageList == null) {
+                return false;
+            }
             return getCurrentStage().isPlayable(m_adType);
         }
 

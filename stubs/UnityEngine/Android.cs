@@ -6,7 +6,7 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-    public class AndroidJavaObject
+    public class AndroidJavaObject : IDisposable
     {
         readonly string m_className;
 
@@ -22,6 +22,11 @@ namespace UnityEngine
             string[] shown = Array.ConvertAll(args ?? new object[0], a =>
                 a is string s ? "\"" + s + "\"" : a is AndroidJavaProxy p ? p.javaInterfaceName : a?.ToString() ?? "null");
             Debug.Log("[java] " + m_className + "." + methodName + "(" + string.Join(", ", shown) + ")");
+        }
+
+        // Lets go of the Java object; proxies it handed over stay with the phone.
+        public void Dispose()
+        {
         }
     }
 

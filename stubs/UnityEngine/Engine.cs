@@ -225,13 +225,26 @@ namespace UnityEngine
                 }
                 foreach (Component c in list)
                 {
-                    if (!c.m_started && !c.m_destroyed && c.gameObject.activeInHierarchy)
+                    if (!c.m_started && !c.m_destroyed && !PendingDestroy(c) && c.gameObject.activeInHierarchy)
                     {
                         c.m_started = true;
                         Send(c, "Start");
                     }
                 }
             }
+        }
+
+        // No Start runs on an object destroyed before it started, e.g. from its own Awake.
+        static bool PendingDestroy(Component c)
+        {
+            for (Transform t = c.transform; t != null; t = t.parent)
+            {
+                if (s_pendingDestroy.Contains(t.gameObject))
+                {
+                    return true;
+                }
+            }
+            return s_pendingDestroy.Contains(c);
         }
 
         // A parameterless method of that name declared on the type or a base, any visibility.

@@ -296,6 +296,7 @@ namespace UnityEngine
         public static float Sqrt(float f) { return (float)Math.Sqrt(f); }
         public static float Cos(float f) { return (float)Math.Cos(f); }
         public static float Max(float a, float b) { return a > b ? a : b; }
+        public static int Min(int a, int b) { return a < b ? a : b; }
         public static int RoundToInt(float f) { return (int)Math.Round(f, MidpointRounding.ToEven); }
         public static float Clamp01(float v) { return v < 0 ? 0 : (v > 1 ? 1 : v); }
         public static float Clamp(float v, float min, float max) { return v < min ? min : (v > max ? max : v); }
