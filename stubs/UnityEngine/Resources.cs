@@ -1,6 +1,6 @@
 // Stand-in for Unity's Resources, TextAsset and Sprite. Assets are read from the Resources folder
-// beside the running program: NAME.json / NAME.txt as TextAsset, NAME.prefab as a prefab (the JSON
-// format of DESIGN section 4, built by PrefabLoader below).
+// beside the running program: NAME.json / NAME.txt as TextAsset, NAME.prefab as a prefab (a JSON
+// tree of objects and their components, built by PrefabLoader below).
 using System;
 using System.Collections;
 using System.Collections.Generic;

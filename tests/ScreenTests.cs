@@ -9,10 +9,10 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// Jobs 1-4, 10, 11, 14-17, 20 and 25 of JOBS.md, each played through the start program as a
-    /// player would: what the screens show, what the phone and the speakers get, what is saved.
+    /// The screens, each played through the start program as a player would: what the screens
+    /// show, what the phone and the speakers get, what is saved.
     /// </summary>
-    public class ScreenJobTests
+    public class ScreenTests
     {
         // Home after the daily task window that opens at start has been closed.
         static readonly string[] Home = { "wait 2.5", "tap Button_OK", "wait 0.6" };

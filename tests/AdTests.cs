@@ -10,10 +10,10 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// Jobs 18 (ads), 19 (phone callbacks) and 24 (animation and tween rigs) of JOBS.md, played
-    /// through the start program.
+    /// The ads, the phone callbacks and the animation and tween rigs, played through the start
+    /// program.
     /// </summary>
-    public class AdJobTests
+    public class AdTests
     {
         // The part of the output each command printed, in order (the commands themselves first).
         static List<string> Parts(string output) => ("\n" + output).Split("\n> ").Skip(1).ToList();

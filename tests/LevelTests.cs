@@ -4,10 +4,10 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// Playing the levels from the start program (JOBS.md 5-10, 12, 13), with the hold times that
-    /// reach each next stone at a perfect grab.
+    /// Playing the levels from the start program, with the hold times that reach each next stone
+    /// at a perfect grab.
     /// </summary>
-    public class LevelJobTests
+    public class LevelTests
     {
         private static readonly double[] Level1 = { 0.9333, 0.9333, 1.1, 1.1, 0.85, 0.85, 1.1833 };
         private static readonly double[] Level2 = { 1.0167, 1.0167 };
@@ -39,7 +39,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Job05_SwingGrabsScoreAndMiss()
+        public void SwingGrabsScoreAndMiss()
         {
             PlayRunner play = new PlayRunner();
             List<string> s = Start(play);
@@ -58,7 +58,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Job06_CoinLimitedAndImmediateStones()
+        public void CoinLimitedAndImmediateStones()
         {
             // Level 2: the coin stone pays, the limited-time stone drops the climber after 3 s;
             // on the next try both are spent.
@@ -92,7 +92,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Job07_CheckpointStoredResumedAndCleared()
+        public void CheckpointStoredResumedAndCleared()
         {
             PlayRunner play = new PlayRunner();
             List<string> s = Start(play);
@@ -112,7 +112,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Job08_FallSettlementButtons()
+        public void FallSettlementButtons()
         {
             PlayRunner play = new PlayRunner();
             List<string> s = Start(play);
@@ -135,7 +135,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Job09_WinUnlocksAndContinues()
+        public void WinUnlocksAndContinues()
         {
             PlayRunner play = new PlayRunner();
             List<string> s = Start(play);
@@ -154,7 +154,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Job10_TaskProgressFromARun()
+        public void TaskProgressFromARun()
         {
             PlayRunner play = new PlayRunner();
             List<string> s = Start(play);
@@ -170,7 +170,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Job12_TutorialSteps()
+        public void TutorialSteps()
         {
             PlayRunner play = new PlayRunner();
             List<string> s = Start(play, 1, true);
@@ -192,7 +192,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Job13_AutoPlay()
+        public void AutoPlay()
         {
             PlayRunner play = new PlayRunner();
             List<string> s = Start(play);
