@@ -11,7 +11,7 @@ public class Item_SkinBtn : WindowItem {
     private int m_index;
     private SkinPro m_pro;
     private Image m_ImageBtn, m_ImageSel;
-    private Image image2;
+    private Image m_ImageIcon;
     private Image imageZz;
 
     public Item_SkinBtn(WindowBase owner, GameObject parent, string rename, int index, SkinPro pro)
@@ -21,11 +21,11 @@ public class Item_SkinBtn : WindowItem {
         //初始化数据
         Button btn_sure = GetButton("Button_SkinBtn");
         m_ImageBtn = btn_sure.gameObject.GetComponent<Image>();
-        image2 = btn_sure.transform.GetChild(0).gameObject.GetComponent<Image>();
+        m_ImageIcon = btn_sure.transform.GetChild(0).gameObject.GetComponent<Image>();
         // The button background uses the clicked-state icon list and the inner image the normal
         // list, both indexed by the skin's att_icon.
         m_ImageBtn.sprite=SpriteManager.Instance.m_roleClickIcon_spList[m_pro.att_icon];
-        image2.sprite = SpriteManager.Instance.m_roleIcon_spList[m_pro.att_icon];
+        m_ImageIcon.sprite = SpriteManager.Instance.m_roleIcon_spList[m_pro.att_icon];
         m_ImageSel = GetImage("Image_Sel");
         imageZz = GetImage("Image_Zz");
     }
@@ -61,9 +61,9 @@ public class Item_SkinBtn : WindowItem {
         m_ImageSel.gameObject.SetActive(b);
         m_ImageBtn.raycastTarget = !b;
         if (!m_ImageBtn.raycastTarget) {
-            image2.sprite = SpriteManager.Instance.m_roleClickIcon_spList[m_pro.att_icon];
+            m_ImageIcon.sprite = SpriteManager.Instance.m_roleClickIcon_spList[m_pro.att_icon];
         } else {
-            image2.sprite = SpriteManager.Instance.m_roleIcon_spList[m_pro.att_icon];
+            m_ImageIcon.sprite = SpriteManager.Instance.m_roleIcon_spList[m_pro.att_icon];
         }
     }
 }

@@ -8,16 +8,15 @@ public class TestPlaySpine : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        // Subscribes to the Start event, not Complete, so the log fires when each animation begins
-        // despite the handler name.
-        m_animation.AnimationState.Start += UISpineAniComplete;
+        // Subscribes to the Start event, so the log fires when each animation begins.
+        m_animation.AnimationState.Start += UISpineAniStart;
     }
 
     private TrackEntry entry;
 
     private float time = -1;
 
-    private int i;
+    private int reversedAnim;
     // Update is called once per frame
     void Update()
     {
@@ -39,7 +38,7 @@ public class TestPlaySpine : MonoBehaviour
             entry.TrackTime = time;
             // Negative time scale plays backward from the captured time toward zero.
             entry.TimeScale = -1;
-            i = 1;
+            reversedAnim = 1;
         }
         if(Input.GetKeyDown(KeyCode.A))
         {
@@ -58,7 +57,7 @@ public class TestPlaySpine : MonoBehaviour
             entry = m_animation.state.SetAnimation(0, "e_fixed_to_idle_L", false);
             entry.TrackTime = time;
             entry.TimeScale = -1;
-            i = 2;
+            reversedAnim = 2;
         }
     }
 
@@ -67,12 +66,12 @@ public class TestPlaySpine : MonoBehaviour
 
     }
 
-    void UISpineAniComplete(TrackEntry trackEntry)
+    void UISpineAniStart(TrackEntry trackEntry)
     {
         OnSpineCallback(trackEntry.Animation);
     }
 
-    // spine播放完回调
+    // spine开始播放回调
     void OnSpineCallback(Spine.Animation animation)
     {
         Debug.Log(animation.name);

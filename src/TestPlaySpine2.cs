@@ -10,8 +10,8 @@ public class TestPlaySpine2 : MonoBehaviour
 
     public float m_scale;
 
-    private float m_time1;
-    private float m_time2;
+    private float m_start_time;
+    private float m_end_time;
 
     private TrackEntry entry;
 
@@ -32,13 +32,13 @@ public class TestPlaySpine2 : MonoBehaviour
             // Duration is in seconds; m_time is clamped to it, e.g. 5 on a 2-second clip starts at
             // 2 and shows only the last frame.
             float animationTime = entry.animation.Duration;
-            m_time1 = Mathf.Clamp(m_time, 0, animationTime);
-            m_time2 = animationTime;
+            m_start_time = Mathf.Clamp(m_time, 0, animationTime);
+            m_end_time = animationTime;
             entry.TimeScale = m_scale;
             // Start and end trim the clip window; with the end fixed at full duration only the
             // start varies.
-            entry.AnimationStart = m_time1;
-            entry.AnimationEnd = m_time2;
+            entry.AnimationStart = m_start_time;
+            entry.AnimationEnd = m_end_time;
         }
     }
 

@@ -51,7 +51,7 @@ namespace JALMEDEX
         /// <summary>
         /// Seconds the left mouse button has been held in the current press.
         /// </summary>
-        private float t = 0;
+        private float m_press_time = 0;
 
         void Update()
         {
@@ -97,17 +97,17 @@ namespace JALMEDEX
 
             // A release within 0.5 s counts as a tap. A 0.3 s press shows the effect and a 0.8 s
             // press does not.
-            if (Input.GetMouseButtonDown(0)) t = 0;
-            else if (Input.GetMouseButton(0)) t += Time.deltaTime;
+            if (Input.GetMouseButtonDown(0)) m_press_time = 0;
+            else if (Input.GetMouseButton(0)) m_press_time += Time.deltaTime;
             else if (Input.GetMouseButtonUp(0))
             {
-                if (t <= 0.5f)
+                if (m_press_time <= 0.5f)
                 {
-                    t = 0;
-                    Vector3 pp = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+                    m_press_time = 0;
+                    Vector3 worldPos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
                     // The screen point goes to world space through the main camera, then into the
                     // overall UI root's local space through the front UI camera.
-                    Vector3 p = Helper.WorldPointToUILocalPoint(pp, Singleton<UIManager>.Instance.UIRoot_Overall.GetComponent<RectTransform>(), Singleton<UIManager>.Instance.UICamera_Front);
+                    Vector3 p = Helper.WorldPointToUILocalPoint(worldPos, Singleton<UIManager>.Instance.UIRoot_Overall.GetComponent<RectTransform>(), Singleton<UIManager>.Instance.UICamera_Front);
                     GameObject obj = Resources.Load("Fx/click_fang da") as GameObject;
                     GameObject lizi = Instantiate(obj);
                     lizi.transform.parent = Singleton<UIManager>.Instance.UIRoot_Overall.transform;

@@ -101,11 +101,11 @@ namespace JALMEDEX
             string[] births = birth.Split(',');
             for (int i = 0; i < births.Length; i++)
             {
-                string[] birth_sinle = births[i].Split('#');
+                string[] birth_single = births[i].Split('#');
                 SBirthPlace sBirthPlace = new SBirthPlace();
-                sBirthPlace.m_map_name = birth_sinle[0];
-                sBirthPlace.m_num = Convert.ToInt32(birth_sinle[1]);
-                sBirthPlace.m_position = Convert.ToInt32(birth_sinle[2]);
+                sBirthPlace.m_map_name = birth_single[0];
+                sBirthPlace.m_num = Convert.ToInt32(birth_single[1]);
+                sBirthPlace.m_position = Convert.ToInt32(birth_single[2]);
                 m_sbirthPlaces.Add(sBirthPlace);
             }
 
@@ -115,15 +115,14 @@ namespace JALMEDEX
             m_bgTopId = Helper.GetIntByJson(jd["BgTopId"]);
             m_bgTopPos = Helper.GetVector3ByJson(jd["BgTop"]);
             string final = Helper.GetStringByJson(jd["FinalPlaces"]);
-            // Reuses the births array for final places, which need two '#' fields: map name and
-            // number.
-            births = final.Split(',');
-            for (int i = 0; i < births.Length; i++)
+            // Final places need two '#' fields: map name and number.
+            string[] finals = final.Split(',');
+            for (int i = 0; i < finals.Length; i++)
             {
-                string[] birth_sinle = births[i].Split('#');
+                string[] final_single = finals[i].Split('#');
                 SFinalPlace sFinalPlace = new SFinalPlace();
-                sFinalPlace.m_map_name = birth_sinle[0];
-                sFinalPlace.m_num = Convert.ToInt32(birth_sinle[1]);
+                sFinalPlace.m_map_name = final_single[0];
+                sFinalPlace.m_num = Convert.ToInt32(final_single[1]);
                 m_sFinalPlaces.Add(sFinalPlace);
             }
             m_roleOffsetY = Helper.GetFloatByJson(jd["RoleOffsetY"]);

@@ -646,9 +646,9 @@ namespace JALMEDEX
         /// Snaps the role by the gap between hand and stone so the hand lands exactly on the stone,
         /// then records the new highest point and checks whether the stone is a top stone.
         /// </summary>
-        private void _endTurning(Vector2 c, Vector2 p, Map m, int i, bool isperfect)
+        private void _endTurning(Vector2 stonePos, Vector2 handPos, Map m, int i, bool isperfect)
         {
-            Vector2 v = c - p;
+            Vector2 v = stonePos - handPos;
             transform.position += new Vector3(v.x, v.y, 0f);
 
             m_next_stone = m.m_stone[i];
@@ -721,11 +721,11 @@ namespace JALMEDEX
                 {
                     cpos = new Vector2(m_leftHand.transform.position.x, m_leftHand.transform.position.y);
                 }
-                Dictionary<string, Map> t = Singleton<LevelManager>.Instance.att_level.att_maps;
+                Dictionary<string, Map> maps = Singleton<LevelManager>.Instance.att_level.att_maps;
                 // The first stone in dictionary and list order that matches wins. The perfect
                 // radius is checked before the good radius, and both use squared distances so no
                 // square root is needed.
-                foreach (KeyValuePair<string, Map> item in t)
+                foreach (KeyValuePair<string, Map> item in maps)
                 {
                     Map m = item.Value;
                     for (int i = 0; i < m.m_stone.Count; ++i)
@@ -884,8 +884,8 @@ namespace JALMEDEX
                                 {
                                     cpos = new Vector2(m_leftHand.transform.position.x, m_leftHand.transform.position.y);
                                 }
-                                Dictionary<string, Map> t = Singleton<LevelManager>.Instance.att_level.att_maps;
-                                foreach (KeyValuePair<string, Map> item in t)
+                                Dictionary<string, Map> maps = Singleton<LevelManager>.Instance.att_level.att_maps;
+                                foreach (KeyValuePair<string, Map> item in maps)
                                 {
                                     Map m = item.Value;
                                     for (int i = 0; i < m.m_stone.Count; ++i)
@@ -928,8 +928,8 @@ namespace JALMEDEX
                                     {
                                         cpos = new Vector2(m_leftHand.transform.position.x, m_leftHand.transform.position.y);
                                     }
-                                    Dictionary<string, Map> t = Singleton<LevelManager>.Instance.att_level.att_maps;
-                                    foreach (KeyValuePair<string, Map> item in t)
+                                    Dictionary<string, Map> maps = Singleton<LevelManager>.Instance.att_level.att_maps;
+                                    foreach (KeyValuePair<string, Map> item in maps)
                                     {
                                         Map m = item.Value;
                                         for (int i = 0; i < m.m_stone.Count; ++i)

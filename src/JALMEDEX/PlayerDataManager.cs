@@ -291,61 +291,61 @@ namespace JALMEDEX
             // Formats a coin amount by digit count. For example 999999 (6 digits) gives "999,999",
             // 1234567 (7 digits) gives "1,234" plus K, and 1234567890 (10 digits) gives "1" plus
             // M.
-            long weishu = coin;
-            string num = weishu.ToString();
+            long amount = coin;
+            string num = amount.ToString();
             // Zero is returned as "0" because the "#,###" format would yield an empty string for
             // 0.
             if (coin == 0)
             {
-                num = weishu.ToString();
+                num = amount.ToString();
                 return num;
             }
             // The thresholds count characters, so a leading minus sign on a negative amount counts
             // as a digit.
             if (num.Length < 7)
             {
-                num = weishu.ToString("#,###");
+                num = amount.ToString("#,###");
                 return num;
             }
             else if (num.Length < 10)
             {
-                weishu = weishu / 1000; //千  1K = 1000
-                num = weishu.ToString("#,###") + "K";
+                amount = amount / 1000; //千  1K = 1000
+                num = amount.ToString("#,###") + "K";
                 return num;
             }
             else if (num.Length < 13)
             {
-                weishu = weishu / 1000000; //百万  1M = 1000000
-                num = weishu.ToString("#,###") + "M";
+                amount = amount / 1000000; //百万  1M = 1000000
+                num = amount.ToString("#,###") + "M";
                 return num;
             }
             else if (num.Length < 16)
             {
-                weishu = weishu / 1000000000; //十亿  1B = 1000000000
-                num = weishu.ToString("#,###") + "B";
+                amount = amount / 1000000000; //十亿  1B = 1000000000
+                num = amount.ToString("#,###") + "B";
                 return num;
             }
             else if (num.Length < 19)
             {
-                weishu = weishu / 1000000000000; //万亿  1T = 1000000000000
-                num = weishu.ToString("#,###") + "T";
+                amount = amount / 1000000000000; //万亿  1T = 1000000000000
+                num = amount.ToString("#,###") + "T";
                 return num;
             }
             else if (num.Length < 21)
             {
-                weishu = weishu / 1000000000000000; //千兆  1AA = 1000000000000000
-                num = weishu.ToString("#,###") + "AA";
+                amount = amount / 1000000000000000; //千兆  1AA = 1000000000000000
+                num = amount.ToString("#,###") + "AA";
                 return num;
             }
             else if (num.Length < 24)
             {
-                weishu = weishu / 1000000000000000000; //百万兆  1AD = 1000000000000000000
-                num = weishu.ToString("#,###") + "AD";
+                amount = amount / 1000000000000000000; //百万兆  1AD = 1000000000000000000
+                num = amount.ToString("#,###") + "AD";
                 return num;
             }
             else
             {
-                num = weishu.ToString("#,###");
+                num = amount.ToString("#,###");
                 return num;
             }
         }
@@ -562,12 +562,12 @@ namespace JALMEDEX
         /// </summary>
         private void loadTask()
         {
-            string sprite_id = PlayerPrefs.GetString("Data_Task_List");
+            string str_list = PlayerPrefs.GetString("Data_Task_List");
 
             // 可能数据为空
-            if (string.IsNullOrEmpty(sprite_id))
+            if (string.IsNullOrEmpty(str_list))
             {
-                sprite_id = string.Empty;
+                str_list = string.Empty;
 
                 // 随机分配4个任务
                 List<TaskPro> tps = Singleton<PropertyManager>.Instance.att_taskPros;
@@ -587,11 +587,11 @@ namespace JALMEDEX
                 // needs at least four unlocked tasks.
                 for (int i = 0; i < 4; ++i)
                 {
-                    int i1 = UnityEngine.Random.Range(0, unlockList.Count);
-                    int i2 = unlockList[i1];
-                    unlockList.RemoveAt(i1);
+                    int pick = UnityEngine.Random.Range(0, unlockList.Count);
+                    int taskIndex = unlockList[pick];
+                    unlockList.RemoveAt(pick);
 
-                    TaskPro tp = tps[i2];
+                    TaskPro tp = tps[taskIndex];
                     // Each stored row is "id/progress/claimed", with progress and claimed both
                     // starting at 0.
                     string _str = tp.att_id + "/" + "0" + "/" + "0";
@@ -600,7 +600,7 @@ namespace JALMEDEX
                     if (i < 3)
                         _str += "#";
 
-                    sprite_id += _str;
+                    str_list += _str;
 
                     // 写入
                     TaskData td = new TaskData();
@@ -610,7 +610,7 @@ namespace JALMEDEX
                     m_taskData_list.Add(td);
                 }
                 // 保存
-                PlayerPrefs.SetString("Data_Task_List", sprite_id);
+                PlayerPrefs.SetString("Data_Task_List", str_list);
                 // The refresh time is stored with DateTime.ToString and read back with
                 // Convert.ToDateTime, both using the current culture.
                 PlayerPrefs.SetString("Data_Task_Time", DateTime.Now.ToString());
@@ -631,7 +631,7 @@ namespace JALMEDEX
                     // 更新时间
                     PlayerPrefs.SetString("Data_Task_Time", currTime.ToString());
                     // 读取之前的进度
-                    string[] strs = sprite_id.Split('#');
+                    string[] strs = str_list.Split('#');
                     for (int i = 0; i < strs.Length; ++i)
                     {
                         TaskData td = new TaskData();
@@ -673,10 +673,10 @@ namespace JALMEDEX
                         {
                             m_taskData_list[i].m_is_action = false;
 
-                            int i2 = sur_unlockList[UnityEngine.Random.Range(0, sur_unlockList.Count)];
-                            sur_unlockList.Remove(i2);
+                            int taskIndex = sur_unlockList[UnityEngine.Random.Range(0, sur_unlockList.Count)];
+                            sur_unlockList.Remove(taskIndex);
 
-                            m_taskData_list[i].m_id = i2;
+                            m_taskData_list[i].m_id = taskIndex;
                             m_taskData_list[i].m_num = 0;
                         }
                     }
@@ -687,7 +687,7 @@ namespace JALMEDEX
             else
             {
                 // 读取之前的进度
-                string[] strs = sprite_id.Split('#');
+                string[] strs = str_list.Split('#');
                 for (int i = 0; i < strs.Length; ++i)
                 {
                     TaskData td = new TaskData();
@@ -710,7 +710,7 @@ namespace JALMEDEX
         private void saveTask()
         {
             // Written in the same "id/progress/claimed" and '#' format that loadTask reads.
-            string sprite_id = string.Empty;
+            string save_str = string.Empty;
             for(int i = 0; i < m_taskData_list.Count; ++i)
             {
                 string _str = m_taskData_list[i].m_id + "/" + m_taskData_list[i].m_num + "/" + Convert.ToInt32(m_taskData_list[i].m_is_action);
@@ -718,10 +718,10 @@ namespace JALMEDEX
                 if (i < m_taskData_list.Count - 1)
                     _str += "#";
 
-                sprite_id += _str;
+                save_str += _str;
             }
 
-            PlayerPrefs.SetString("Data_Task_List", sprite_id);
+            PlayerPrefs.SetString("Data_Task_List", save_str);
         }
 
         public void getTaskReward(TaskData td)
@@ -929,10 +929,10 @@ namespace JALMEDEX
         // 读取石头的存档、读档
         private void loadStoneArchives()
         {
-            string sprite_id = PlayerPrefs.GetString("Data_Stone_Archives");
+            string str_list = PlayerPrefs.GetString("Data_Stone_Archives");
 
             // 可能数据为空
-            if (string.IsNullOrEmpty(sprite_id))
+            if (string.IsNullOrEmpty(str_list))
             {
                 // 初始化
                 foreach (var item in Singleton<PropertyManager>.Instance.att_levelPros)
@@ -960,7 +960,7 @@ namespace JALMEDEX
             }
             
             // 读取
-            string[] strs = sprite_id.Split(',');
+            string[] strs = str_list.Split(',');
             for (int i = 0; i < strs.Length; ++i)
             {
                 // 没有内容
@@ -972,7 +972,7 @@ namespace JALMEDEX
                 }
 
                 string[] _strs = strs[i].Split('#');
-                List<StoneArchives> list_arrives = new List<StoneArchives>();
+                List<StoneArchives> list_archives = new List<StoneArchives>();
                 for (int j = 0; j < _strs.Length; ++j)
                 {
                     // Each stone is "mapKey/index/type", with stones joined by '#'.
@@ -983,9 +983,9 @@ namespace JALMEDEX
                     sa.m_stone_index = Convert.ToInt32(__strs[1]);
                     sa.m_type = Convert.ToInt32(__strs[2]);
 
-                    list_arrives.Add(sa);
+                    list_archives.Add(sa);
                 }
-                m_stoneArchives.Add(list_level[i], list_arrives);
+                m_stoneArchives.Add(list_level[i], list_archives);
             }
         }
 
@@ -1012,19 +1012,19 @@ namespace JALMEDEX
                 }
                 else
                 {
-                    string arrive_str = string.Empty;
+                    string archive_str = string.Empty;
                     for (int i = 0; i < sa_list.Count; ++i)
                     {
                         StoneArchives item_list = sa_list[i];
 
                         // 开始存储
-                        arrive_str = arrive_str + item_list.m_map_key + "/";
-                        arrive_str += item_list.m_stone_index + "/";
-                        arrive_str += item_list.m_type;
+                        archive_str = archive_str + item_list.m_map_key + "/";
+                        archive_str += item_list.m_stone_index + "/";
+                        archive_str += item_list.m_type;
                         if (i < sa_list.Count - 1)
-                            arrive_str += "#";
+                            archive_str += "#";
                     }
-                    _str += arrive_str;
+                    _str += archive_str;
                 }
 
                 save_str += _str;

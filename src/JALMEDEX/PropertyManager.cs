@@ -129,10 +129,10 @@ namespace JALMEDEX
         public SkinPro getSkinPro(string id)
         {
             // Same contract as getLevelPro: an unknown skin id gives null plus an error log.
-            SkinPro lPro = null;
-            if(m_skinPros.TryGetValue(id,out lPro))
+            SkinPro sPro = null;
+            if(m_skinPros.TryGetValue(id,out sPro))
             {
-                return lPro;
+                return sPro;
             }
 
             StringBuilder strBui = new StringBuilder();

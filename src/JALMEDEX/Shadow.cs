@@ -11,7 +11,7 @@ public class Shadow : MonoBehaviour
     public float m_min;
     public float m_max = 1.3f; //缩放范围
 
-    private int m_in;
+    private int m_state;
 
     // Start is called before the first frame update
     void Start()
@@ -27,7 +27,7 @@ public class Shadow : MonoBehaviour
     private float m_time; //计时器
     void Update()
     {
-        if (m_in == 1)
+        if (m_state == 1)
         {
             if (m_time > 0)
             {
@@ -36,7 +36,7 @@ public class Shadow : MonoBehaviour
                 {
                     // Only x and y pulse; z keeps its value.
                     transform.localScale = new Vector3(m_max, m_max, transform.localScale.z);
-                    m_in = 2;
+                    m_state = 2;
                     m_time = m_small_time;
                     // Shrink speed covers the full m_max over m_small_time (1.3/0.32 ≈ 4.06 per
                     // second), not the m_max-to-m_min distance, so the final snap to m_min may
@@ -47,7 +47,7 @@ public class Shadow : MonoBehaviour
                 transform.localScale += new Vector3(m_speed * Time.deltaTime, m_speed * Time.deltaTime, 0);
             }
         }
-        else if (m_in == 2)
+        else if (m_state == 2)
         {
             if (m_time > 0)
             {
@@ -55,7 +55,7 @@ public class Shadow : MonoBehaviour
                 if (m_time <= 0)
                 {
                     transform.localScale = new Vector3(m_min, m_min, transform.localScale.z);
-                    m_in = 0;
+                    m_state = 0;
                     return;
                 }
                 transform.localScale -= new Vector3(m_speed * Time.deltaTime, m_speed * Time.deltaTime, 0);
@@ -68,7 +68,7 @@ public class Shadow : MonoBehaviour
     /// </summary>
     public void play()
     {
-        m_in = 1;
+        m_state = 1;
         m_time = m_big_time;
         // Grow speed assumes the scale starts at 1: (1.3-1)/0.23 ≈ 1.30 per second.
         m_speed = (m_max - 1)/m_time;

@@ -169,11 +169,11 @@ namespace JALMEDEX
                         // which stones count as used.
                         string mapname=this.transform.parent.gameObject.name;
                         int idx= transform.parent.GetComponent<Map>().m_stone.IndexOf(this);
-                        var boo=PlayerDataManager.Instance.inStoneArchives(mapname, idx);
+                        var isUsed=PlayerDataManager.Instance.inStoneArchives(mapname, idx);
 
                         // A stone already used in this save stays spent. It can neither act nor
                         // hold, so a later landing kills the ball.
-                        if (boo)
+                        if (isUsed)
                         {
                             Helper.playSpineAnimation(m_animation, "stone 4 jingzhi no coin", true);
                             m_is_action = false;
@@ -192,11 +192,11 @@ namespace JALMEDEX
                     {
                         string mapname = this.transform.parent.gameObject.name;
                         int idx = transform.parent.GetComponent<Map>().m_stone.IndexOf(this);
-                        bool boo = PlayerDataManager.Instance.inStoneArchives(mapname, idx);
+                        bool isUsed = PlayerDataManager.Instance.inStoneArchives(mapname, idx);
 
                         // A coin stone that has already paid out still holds the ball. Only its
                         // coin payout is turned off.
-                        if (boo)
+                        if (isUsed)
                         {
                             Helper.playSpineAnimation(m_animation, "stone 3 jingzhi no coin", true);
                             m_is_action = false;

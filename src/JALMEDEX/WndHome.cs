@@ -8,12 +8,12 @@ using Debug = UnityEngine.Debug;
 
 namespace JALMEDEX {
     /// <summary>
-    /// Home menu window. m_in tracks which center animation state is showing: 1 single, 2 online, 0
-    /// neither.
+    /// Home menu window. m_mode tracks which center animation state is showing: 1 single, 2 online,
+    /// 0 neither.
     /// </summary>
     public sealed class WndHome : Window<WndHome> {
         //初始节点
-        private int m_in;
+        private int m_mode;
         private InputField m_input_name;
         private Text m_text_coinCount;
         //球的渲染
@@ -55,7 +55,7 @@ namespace JALMEDEX {
             }
             m_role_play.init(bg1, bg2, role, image);
             // Starts in single-play state, so the first OnShow plays the initial center animation.
-            m_in = 1;
+            m_mode = 1;
             m_centerAnim = Helper.Find(mWndObject.transform, "Center").GetComponent<Animator>();
 
             m_button_ad = GetButton("Button_ad");
@@ -75,11 +75,11 @@ namespace JALMEDEX {
             m_text_coinCount.text = Singleton<PlayerDataManager>.Instance.coinRate(Singleton<PlayerDataManager>.Instance.att_player_coin);
             m_role_play.show();
             Anim.Play("WndHome_jingzhi");
-            // Replays the center animation matching the mode saved in m_in, so the menu reopens in
-            // its last state.
-            if (m_in == 1) {
+            // Replays the center animation matching the mode saved in m_mode, so the menu reopens
+            // in its last state.
+            if (m_mode == 1) {
                 m_centerAnim.Play("center_chushi");
-            } else if (m_in == 2) {
+            } else if (m_mode == 2) {
                 m_centerAnim.Play("center_online");
             }
         }
@@ -102,32 +102,32 @@ namespace JALMEDEX {
                     m_java.Call("ContactUs");
                     break;
                 case "Button_singleplay":
-                    // Each branch plays the transition from the current mode before updating m_in;
-                    // when already in single mode it only reopens level select.
-                    if (m_in == 0) {
+                    // Each branch plays the transition from the current mode before updating
+                    // m_mode; when already in single mode it only reopens level select.
+                    if (m_mode == 0) {
                         m_centerAnim.Play("center_chushi");
-                        m_in = 1;
+                        m_mode = 1;
                         Window<WndSelectLevel>.Instance.Show();
-                    } else if (m_in == 2) {
+                    } else if (m_mode == 2) {
                         m_centerAnim.Play("center_online to single");
-                        m_in = 1;
+                        m_mode = 1;
                         Window<WndSelectLevel>.Instance.Show();
-                    }else if (m_in == 1) {
+                    }else if (m_mode == 1) {
                         Window<WndSelectLevel>.Instance.Show();
                     }
                     break;
                 case "Button_onlineplay":
                     // Mirrors the single-play logic: transition animation depends on the current
-                    // mode, then m_in becomes 2.
-                    if (m_in == 0) {
+                    // mode, then m_mode becomes 2.
+                    if (m_mode == 0) {
                         m_centerAnim.Play("center_online");
-                        m_in = 2;
+                        m_mode = 2;
                         Window<WndOnlineMode>.Instance.Show();
-                    } else if (m_in == 1) {
+                    } else if (m_mode == 1) {
                         m_centerAnim.Play("center_single to online");
-                        m_in = 2;
+                        m_mode = 2;
                         Window<WndOnlineMode>.Instance.Show();
-                    }else if (m_in == 2) {
+                    }else if (m_mode == 2) {
                         Window<WndOnlineMode>.Instance.Show();
                     }
                     break;
@@ -220,18 +220,18 @@ namespace JALMEDEX {
 
         //单边按钮键
         public void onClickSingle() {
-            if (m_in == 0) {
+            if (m_mode == 0) {
                 m_centerAnim.Play("center_chushi");
-                m_in = 1;
+                m_mode = 1;
                 Window<WndSelectLevel>.Instance.Show();
             }
-            else if (m_in == 2)
+            else if (m_mode == 2)
             {
                 m_centerAnim.Play("center_online to single");
-                m_in = 1;
+                m_mode = 1;
                 Window<WndSelectLevel>.Instance.Show();
             }
-            else if (m_in == 1)
+            else if (m_mode == 1)
             {
                 Window<WndSelectLevel>.Instance.Show();
             }

@@ -18,7 +18,7 @@ namespace JALMEDEX {
         //动作时间
         private float m_time;
         //动作2时间
-        private float m_t;
+        private float m_start_time;
         //准备
         private bool m_is_ready;
         //开始状态
@@ -28,7 +28,7 @@ namespace JALMEDEX {
         //阴影
         private Image m_shadow;
         //阴影2
-        private Shadow m_s;
+        private Shadow m_shadow_pulse;
 
         // Use this for initialization
         void Start() {
@@ -54,10 +54,10 @@ namespace JALMEDEX {
 
                 //判断时间 
                 //小于0不执行
-                if (m_t > 0) {
-                    m_t -= Time.deltaTime;
-                    if (m_t <= 0) {
-                        m_t = 0;
+                if (m_start_time > 0) {
+                    m_start_time -= Time.deltaTime;
+                    if (m_start_time <= 0) {
+                        m_start_time = 0;
                         Helper.StartLocalMode(m_level_id);
                         // Cleared after use so the level id is never reused by a later timer.
                         m_level_id = null;
@@ -116,16 +116,16 @@ namespace JALMEDEX {
             m_node_bg2 = bg2;
             m_role = role;
             m_shadow = image;
-            // m_s is the Shadow component on the shadow image; play() calls it, so that image must
-            // carry one.
-            m_s = m_shadow.gameObject.GetComponent<Shadow>();
+            // m_shadow_pulse is the Shadow component on the shadow image; play() calls it, so that
+            // image must carry one.
+            m_shadow_pulse = m_shadow.gameObject.GetComponent<Shadow>();
             //显示待机节点
             m_node_bg1.gameObject.SetActive(true);
             //隐藏开始节点
             m_node_bg2.gameObject.SetActive(false);
             //设置属性
             m_is_action = false;
-            m_t = 0;
+            m_start_time = 0;
             //钩出皮肤
             Helper.changeSpineSkin(m_role, Singleton<PlayerDataManager>.Instance.att_cur_skin);
             //播放待机动作
@@ -143,13 +143,13 @@ namespace JALMEDEX {
             Helper.playSpineAnimationNoExcess(m_role, "e_start", false);
             m_time = 1f;
             // Kept just after m_time so the background nodes appear before the level loads.
-            m_t = 1.267f;
-            m_s.play();
+            m_start_time = 1.267f;
+            m_shadow_pulse.play();
         }
 
         /// <summary>
         /// Resets to idle when the home window shows again, cancelling any pending start timers by
-        /// zeroing m_t and clearing m_is_action.
+        /// zeroing m_start_time and clearing m_is_action.
         /// </summary>
         public void show() {
             //显示待机节点
@@ -158,7 +158,7 @@ namespace JALMEDEX {
             m_node_bg2.gameObject.SetActive(false);
             //设置属性
             this.m_is_action = false;
-            m_t = 0;
+            m_start_time = 0;
             //播放动作
             Helper.playSpineAnimationNoExcess(m_role, "e_ready", true);
             m_time = 3f;

@@ -229,27 +229,27 @@ namespace JALMEDEX {
                     m_image_comboNum1.gameObject.SetActive(true);
                     m_image_comboNum2.gameObject.SetActive(true);
                     m_image_comboNum3.gameObject.SetActive(false);
-                    int[] array = new int[2];
+                    int[] digits = new int[2];
                     // Splits into digits with the lowest first, e.g. 47 gives [7,4], so the first
-                    // image gets array[1] for the tens.
+                    // image gets digits[1] for the tens.
                     for(int i = 0; i < 2; i++) {
-                        array[i] = num % 10;
+                        digits[i] = num % 10;
                         num /= 10;
                     }
-                    m_image_comboNum1.sprite = SpriteManager.Instance.m_combo_spList[array[1]];
-                    m_image_comboNum2.sprite = SpriteManager.Instance.m_combo_spList[array[0]];
+                    m_image_comboNum1.sprite = SpriteManager.Instance.m_combo_spList[digits[1]];
+                    m_image_comboNum2.sprite = SpriteManager.Instance.m_combo_spList[digits[0]];
                 }else if (num >= 100 & num < 1000) {
                     m_image_comboNum1.gameObject.SetActive(true);
                     m_image_comboNum2.gameObject.SetActive(true);
                     m_image_comboNum3.gameObject.SetActive(true);
-                    int[] array = new int[3];
+                    int[] digits = new int[3];
                     for (int i = 0; i < 3; i++) {
-                        array[i] = num % 10;
+                        digits[i] = num % 10;
                         num /= 10;
                     }
-                    m_image_comboNum1.sprite = SpriteManager.Instance.m_combo_spList[array[2]];
-                    m_image_comboNum2.sprite = SpriteManager.Instance.m_combo_spList[array[1]];
-                    m_image_comboNum3.sprite = SpriteManager.Instance.m_combo_spList[array[0]];
+                    m_image_comboNum1.sprite = SpriteManager.Instance.m_combo_spList[digits[2]];
+                    m_image_comboNum2.sprite = SpriteManager.Instance.m_combo_spList[digits[1]];
+                    m_image_comboNum3.sprite = SpriteManager.Instance.m_combo_spList[digits[0]];
                 } else {
                     // Values of 1000 or more show 999, but the digit images keep whatever
                     // visibility they had before.

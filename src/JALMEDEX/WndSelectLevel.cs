@@ -17,7 +17,7 @@ namespace JALMEDEX
         private bool isFrist = true;
 
         private RectTransform parentT;
-        private float m_H = 0;
+        private float m_scroll_limit = 0;
 
         private List<Item_SelectLevel> m_item_selectlevel_list = new List<Item_SelectLevel>();
 
@@ -56,9 +56,9 @@ namespace JALMEDEX
             count++;
 
             parentT = parent.transform.GetComponent<RectTransform>();
-            // 441 is the item spacing and 1280 the view height; m_H is the top scroll limit and
-            // -m_H the bottom. Example: 10 items give (4410 - 1280) / 2 = 1565.
-            m_H = (441f * count - 1280f) / 2f;
+            // 441 is the item spacing and 1280 the view height; m_scroll_limit is the top scroll
+            // limit and -m_scroll_limit the bottom. Example: 10 items give (4410 - 1280) / 2 = 1565.
+            m_scroll_limit = (441f * count - 1280f) / 2f;
 
             m_text_coinCount = GetText("Text_coinCount");
         }
@@ -104,14 +104,14 @@ namespace JALMEDEX
             // clamped at the bottom limit.
             if (Singleton<PlayerDataManager>.Instance.att_cur_level < 3)
             {
-                parentT.anchoredPosition = new Vector2(parentT.anchoredPosition.x, m_H);
+                parentT.anchoredPosition = new Vector2(parentT.anchoredPosition.x, m_scroll_limit);
             }
             else
             {
-                float y = m_H - 441 * (Singleton<PlayerDataManager>.Instance.att_cur_level - 2);
-                if (y < -m_H)
+                float y = m_scroll_limit - 441 * (Singleton<PlayerDataManager>.Instance.att_cur_level - 2);
+                if (y < -m_scroll_limit)
                 {
-                    y = -m_H;
+                    y = -m_scroll_limit;
                 }
                 parentT.anchoredPosition = new Vector2(parentT.anchoredPosition.x, y);
             }

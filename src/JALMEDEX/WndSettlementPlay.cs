@@ -13,7 +13,7 @@ namespace JALMEDEX
         private int m_cur_coin;
 
         private float m_time = 0f;
-        private float m_t = 0;
+        private float m_step_time = 0;
 
         // Use this for initialization
         void Start()
@@ -29,10 +29,10 @@ namespace JALMEDEX
             if(Window<WndSettlement>.Instance.att_is_coin)
             {
                 m_time += Time.deltaTime;
-                if(m_time >= m_t)
+                if(m_time >= m_step_time)
                 {
                     // As many steps as fit in the frame, so the count ends within 1 s.
-                    m_cur_coin = Mathf.Min(m_coin, m_cur_coin + (int)(m_time / m_t));
+                    m_cur_coin = Mathf.Min(m_coin, m_cur_coin + (int)(m_time / m_step_time));
                     m_coin_text.text = "+" + m_cur_coin;
 
                     m_time = 0;
@@ -55,10 +55,10 @@ namespace JALMEDEX
             m_time = 0f;
             // Steps are 0.2 s each, shortened so the whole count takes at most 1 s. Example: 10
             // coins take 0.1 s each.
-            m_t = 0.2f;
-            if(m_t * m_coin > 1)
+            m_step_time = 0.2f;
+            if(m_step_time * m_coin > 1)
             {
-                m_t = 1f / m_coin;
+                m_step_time = 1f / m_coin;
             }
         }
     }

@@ -249,14 +249,14 @@ namespace JALMEDEX
                     //起点
                     curvePoints.Add(m_nodes[index].gameObject.transform.position);
 
-                    Vector3 col = Window<WndTask>.Instance.att_coinIcon.transform.position - m_nodes[index].gameObject.transform.position;
+                    Vector3 delta = Window<WndTask>.Instance.att_coinIcon.transform.position - m_nodes[index].gameObject.transform.position;
                     // The angle is in degrees, as AngleAxis below takes it; Mathf.Cos takes
                     // radians.
-                    float h = (col.magnitude / 2) / Mathf.Cos(angle * Mathf.Deg2Rad);
+                    float h = (delta.magnitude / 2) / Mathf.Cos(angle * Mathf.Deg2Rad);
 
                     // The start-to-icon direction is turned by the angle about the back axis to
                     // bend the path. p1 to p3 lie along this turn and then head toward the icon.
-                    Vector3 line = (Quaternion.AngleAxis(angle, Vector3.back) * col).normalized;
+                    Vector3 line = (Quaternion.AngleAxis(angle, Vector3.back) * delta).normalized;
                     Vector3 p1 = m_nodes[index].gameObject.transform.position + line * (h / 2);
                     Vector3 p2 = m_nodes[index].gameObject.transform.position + line * h;
                     Vector3 p3 = p2 + (Window<WndTask>.Instance.att_coinIcon.transform.position - p2).normalized * (h / 2);
