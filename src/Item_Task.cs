@@ -80,7 +80,7 @@ public class Item_Task : WindowItem {
             //设置完成数量
             m_text_progress.text = m_data.m_num + "/" + pro.att_num;
             //设置进度条
-            m_slider_taskSchedule.value = (float)m_data.m_num / (float)pro.att_num;
+            m_slider_taskSchedule.value = (float)m_data.m_num / pro.att_num;
           
         }
         else
@@ -96,7 +96,7 @@ public class Item_Task : WindowItem {
             //设置完成数量
             m_text_progress.text = m_data.m_num + "/" + pro.att_num;
             //设置进度条
-            m_slider_taskSchedule.value = (float)m_data.m_num / (float)pro.att_num;
+            m_slider_taskSchedule.value = (float)m_data.m_num / pro.att_num;
 
             //判断是否完成
             if (m_slider_taskSchedule.value == 1)

@@ -38,7 +38,7 @@ namespace JALMEDEX
                 {
                     // Applied to the live music source at once; with no music playing, PlayBgm
                     // applies the flag when it starts.
-                    mBgmSource.mute = (mMute || mMuteOfMusic) ? true : false;
+                    mBgmSource.mute = mMute || mMuteOfMusic;
                 }
             }
         }
@@ -186,7 +186,7 @@ namespace JALMEDEX
 
             // True while below the cap; with instanceCount 3, a fourth concurrent play of the same
             // name is refused.
-            return count < instanceCount ? true : false;
+            return count < instanceCount;
         }
 
         // 播放背景音乐
@@ -201,7 +201,7 @@ namespace JALMEDEX
             AudioSource audioSrc = bgmGo.GetComponent<AudioSource>();
             // Set before the old track is removed so the new source starts with the current mute
             // state.
-            audioSrc.mute = (mMute || mMuteOfMusic) ? true : false;
+            audioSrc.mute = mMute || mMuteOfMusic;
 
             if (mBgmSource != null)
             {
@@ -237,7 +237,7 @@ namespace JALMEDEX
             // Renamed to the key so CheckInstanceCount and later Unspawn calls find it by name.
             go.name = name;
             AudioSource audioSrc = go.GetComponent<AudioSource>();
-            audioSrc.mute = (mMute || mMuteOfAudioEffect) ? true : false;
+            audioSrc.mute = mMute || mMuteOfAudioEffect;
             audioSrc.Play();
             audioSrcs.Add(audioSrc);
             return audioSrc;

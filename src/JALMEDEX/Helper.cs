@@ -74,8 +74,7 @@ namespace JALMEDEX
             float tt = t * (1 - t);
             float ttPow = t * t;
 
-            Vector3 point = tPow * p0 + 2 * tt * p1 + ttPow * p2;
-            return point;
+            return tPow * p0 + 2 * tt * p1 + ttPow * p2;
         }
 
         /// <summary>
@@ -217,18 +216,14 @@ namespace JALMEDEX
             // animations from lingering. The new animation then starts alone on track 0.
             skeletonAnimation.skeleton.SetToSetupPose();
             skeletonAnimation.state.ClearTracks();
-            Spine.TrackEntry trackEntry = skeletonAnimation.state.SetAnimation(0, name, loop);
-
-            return trackEntry;
+            return skeletonAnimation.state.SetAnimation(0, name, loop);
         }
 
         public static Spine.TrackEntry playSpineAnimation(SkeletonGraphic skeletonGraphic, string name, bool loop)
         {
             skeletonGraphic.Skeleton.SetToSetupPose();
             skeletonGraphic.AnimationState.ClearTracks();
-            Spine.TrackEntry trackEntry = skeletonGraphic.AnimationState.SetAnimation(0, name, loop);
-
-            return trackEntry;
+            return skeletonGraphic.AnimationState.SetAnimation(0, name, loop);
         }
 
         /// <summary>
@@ -392,8 +387,8 @@ namespace JALMEDEX
         /// </summary>
         public static Vector2 GetMousePosition()
         {
-            // The cast to Vector2 drops z.
-            return (Vector2)Camera.main.ScreenToWorldPoint(Input.mousePosition);
+            // The conversion to Vector2 drops z.
+            return Camera.main.ScreenToWorldPoint(Input.mousePosition);
         }
 
         /// <summary>
@@ -755,8 +750,7 @@ namespace JALMEDEX
             float b = Helper.GetFloatByJson(jd[0]["b"]) / 255.0f;
             float a = Helper.GetFloatByJson(jd[0]["a"]) / 255.0f;
 
-            Color c = new Color(r, g, b, a);
-            return c;
+            return new Color(r, g, b, a);
         }
 
         public static string GetStringByJson(LitJson.JsonData jd)

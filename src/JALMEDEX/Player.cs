@@ -175,8 +175,7 @@ namespace JALMEDEX
                 stons = map.transform.GetComponentsInChildren<Stone>();
                 Stone stone = stons[birthPlace.m_num - 1];
                 m_init_y = stone.transform.position.y - Singleton<LevelManager>.Instance.att_level.att_pro.att_roleOffsetY;
-                float minY = m_init_y + Global.CameraOffsetY;
-                Singleton<CameraManager>.Instance.att_min_y = minY;
+                Singleton<CameraManager>.Instance.att_min_y = m_init_y + Global.CameraOffsetY;
                 // A resumed climb skips take-off and begins hanging idle.
                 setState(EPlayerState.e_idle);
                 if (Window<WndHud>.Exist)

@@ -249,7 +249,7 @@ namespace JALMEDEX
                         // Pushing the stone to z = -1000 moves it out of view while the 0.25 s
                         // timer runs before death.
                         this.transform.position = new Vector3(transform.position.x, transform.position.y, -1000);
-                        Timer t = TimerManager.Instance.AddTimer(0.25f,false, 0, (param) =>
+                        TimerManager.Instance.AddTimer(0.25f,false, 0, (param) =>
                         {
                             m_is_action = false;
                             m_is_hold = false;
@@ -309,7 +309,7 @@ namespace JALMEDEX
                             Helper.playSpineAnimation(m_animation, "stone 4 hold on");
 
                             this.transform.position = new Vector3(transform.position.x, transform.position.y, -1000);
-                            Timer t = TimerManager.Instance.AddTimer(0.25f, false,0, (param) =>
+                            TimerManager.Instance.AddTimer(0.25f, false,0, (param) =>
                             {
                                 m_is_action = false;
                                 m_is_hold = false;

@@ -23,7 +23,6 @@ namespace JALMEDEX {
         private AndroidJavaObject m_java_vivo;
         private AndroidJavaObject m_java;
         private Button m_button_ad;
-        private static Dictionary<string, int> fy;
 
         //在WndHome中的退出游戏
         public void ExtGame()

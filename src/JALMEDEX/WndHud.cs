@@ -238,7 +238,7 @@ namespace JALMEDEX {
                     }
                     m_image_comboNum1.sprite = SpriteManager.Instance.m_combo_spList[digits[1]];
                     m_image_comboNum2.sprite = SpriteManager.Instance.m_combo_spList[digits[0]];
-                }else if (num >= 100 & num < 1000) {
+                }else if (num >= 100 && num < 1000) {
                     m_image_comboNum1.gameObject.SetActive(true);
                     m_image_comboNum2.gameObject.SetActive(true);
                     m_image_comboNum3.gameObject.SetActive(true);

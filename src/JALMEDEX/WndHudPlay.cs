@@ -151,19 +151,19 @@ namespace JALMEDEX
             // (de Casteljau) at t = i/50.
             for (int i = 0; i < segmentsNum; i++)
             {
-                Vector3 p0p1 = Vector3.Lerp(m_point_list[0], m_point_list[1], (float)i / (float)segmentsNum);
-                Vector3 p1p2 = Vector3.Lerp(m_point_list[1], m_point_list[2], (float)i / (float)segmentsNum);
-                Vector3 p2p3 = Vector3.Lerp(m_point_list[2], m_point_list[3], (float)i / (float)segmentsNum);
-                Vector3 p3p4 = Vector3.Lerp(m_point_list[3], m_point_list[4], (float)i / (float)segmentsNum);
+                Vector3 p0p1 = Vector3.Lerp(m_point_list[0], m_point_list[1], (float)i / segmentsNum);
+                Vector3 p1p2 = Vector3.Lerp(m_point_list[1], m_point_list[2], (float)i / segmentsNum);
+                Vector3 p2p3 = Vector3.Lerp(m_point_list[2], m_point_list[3], (float)i / segmentsNum);
+                Vector3 p3p4 = Vector3.Lerp(m_point_list[3], m_point_list[4], (float)i / segmentsNum);
 
-                Vector3 m0m1 = Vector3.Lerp(p0p1, p1p2, (float)i / (float)segmentsNum);
-                Vector3 m1m2 = Vector3.Lerp(p1p2, p2p3, (float)i / (float)segmentsNum);
-                Vector3 m2m3 = Vector3.Lerp(p2p3, p3p4, (float)i / (float)segmentsNum);
+                Vector3 m0m1 = Vector3.Lerp(p0p1, p1p2, (float)i / segmentsNum);
+                Vector3 m1m2 = Vector3.Lerp(p1p2, p2p3, (float)i / segmentsNum);
+                Vector3 m2m3 = Vector3.Lerp(p2p3, p3p4, (float)i / segmentsNum);
 
-                Vector3 h0h1 = Vector3.Lerp(m0m1, m1m2, (float)i / (float)segmentsNum);
-                Vector3 h1h2 = Vector3.Lerp(m1m2, m2m3, (float)i / (float)segmentsNum);
+                Vector3 h0h1 = Vector3.Lerp(m0m1, m1m2, (float)i / segmentsNum);
+                Vector3 h1h2 = Vector3.Lerp(m1m2, m2m3, (float)i / segmentsNum);
 
-                point = Vector3.Lerp(h0h1, h1h2, (float)i / (float)segmentsNum);
+                point = Vector3.Lerp(h0h1, h1h2, (float)i / segmentsNum);
 
                 m_curve_points.Add(point);
             }

@@ -25,7 +25,7 @@ namespace JALMEDEX
 
         protected override void OnOpen()
         {
-            GameObject parent = GameObject.Find("ItemLevelContent").gameObject;
+            GameObject parent = GameObject.Find("ItemLevelContent");
             int count = Singleton<PropertyManager>.Instance.att_levelPros.Count;
             int index = 0;
             foreach (var item in Singleton<PropertyManager>.Instance.att_levelPros)

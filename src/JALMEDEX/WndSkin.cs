@@ -43,7 +43,7 @@ namespace JALMEDEX
             m_text_coinCount = GetText("Text_coinCount");
             // GameObject.Find searches the whole scene, so only one object named ItemSkinContent
             // may be active when this window opens.
-            GameObject scGo = GameObject.Find("ItemSkinContent").gameObject;
+            GameObject scGo = GameObject.Find("ItemSkinContent");
             int count = 0;
             // Button index follows the enumeration order of att_skinPros. OnShow pairs button i
             // with att_skin_list[i], so both collections must list skins in the same order and

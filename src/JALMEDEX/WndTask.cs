@@ -35,7 +35,7 @@ namespace JALMEDEX
         {
             m_text_coinCount = GetText("Text_coinCount");
             // Needs a single active object named ItemTaskContent in the scene.
-            GameObject scGo = GameObject.Find("ItemTaskContent").gameObject;
+            GameObject scGo = GameObject.Find("ItemTaskContent");
             for (int i = 0; i < Singleton<PlayerDataManager>.Instance.att_taskData_list.Count; i++)
             {
                 Item_Task itemBtn = new Item_Task(this, scGo, "ItemTask" + i, i, Singleton<PlayerDataManager>.Instance.att_taskData_list[i]);
@@ -270,24 +270,24 @@ namespace JALMEDEX
                     {
                         //5个控制点，逐级线性插值
                         //线性插值计算线段1
-                        Vector3 pos1 = Vector3.Lerp(curvePoints[0], curvePoints[1], (float)j / (float)count);
+                        Vector3 pos1 = Vector3.Lerp(curvePoints[0], curvePoints[1], (float)j / count);
                         //线性插值计算线段2
-                        Vector3 pos2 = Vector3.Lerp(curvePoints[1], curvePoints[2], (float)j / (float)count);
+                        Vector3 pos2 = Vector3.Lerp(curvePoints[1], curvePoints[2], (float)j / count);
                         //线性插值计算线段3
-                        Vector3 pos3 = Vector3.Lerp(curvePoints[2], curvePoints[3], (float)j / (float)count);
+                        Vector3 pos3 = Vector3.Lerp(curvePoints[2], curvePoints[3], (float)j / count);
                         //线性插值计算线段4
-                        Vector3 pos4 = Vector3.Lerp(curvePoints[3], curvePoints[4], (float)j / (float)count);
+                        Vector3 pos4 = Vector3.Lerp(curvePoints[3], curvePoints[4], (float)j / count);
                         //由前面计算的线段构成新的起始点和终点
-                        Vector3 pos31 = Vector3.Lerp(pos1, pos2, (float)j / (float)count);
-                        Vector3 pos32 = Vector3.Lerp(pos2, pos3, (float)j / (float)count);
-                        Vector3 pos33 = Vector3.Lerp(pos3, pos4, (float)j / (float)count);
+                        Vector3 pos31 = Vector3.Lerp(pos1, pos2, (float)j / count);
+                        Vector3 pos32 = Vector3.Lerp(pos2, pos3, (float)j / count);
+                        Vector3 pos33 = Vector3.Lerp(pos3, pos4, (float)j / count);
                         //相同方法由线段构成新的控制点
-                        Vector3 pos331 = Vector3.Lerp(pos31, pos32, (float)j / (float)count);
+                        Vector3 pos331 = Vector3.Lerp(pos31, pos32, (float)j / count);
                         // These are successive Lerp steps over five points, which gives a quartic
                         // Bézier. With j from 0 to count-1, t never reaches 1.
-                        Vector3 pos332 = Vector3.Lerp(pos32, pos33, (float)j / (float)count);
+                        Vector3 pos332 = Vector3.Lerp(pos32, pos33, (float)j / count);
                         //最终位置，即新的插值
-                        Vector3 nextPos = Vector3.Lerp(pos331, pos332, (float)j / (float)count);
+                        Vector3 nextPos = Vector3.Lerp(pos331, pos332, (float)j / count);
                         //保存插值
                         m_curve_points[index][i].Add(nextPos);
                     }

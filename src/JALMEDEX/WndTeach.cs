@@ -98,7 +98,7 @@ namespace JALMEDEX
 
                         // Step 2 needs s to be set; the null default would throw here. The arrow
                         // is offset (1.2, 1) world units from the stone.
-                        Vector2 jtTargetPos = Helper.WorldPointToUILocalPoint((s.transform.position + new Vector3(1.2f, 1f, 0)), (RectTransform)m_nodes[1], Singleton<UIManager>.Instance.UICamera_Front);
+                        Vector2 jtTargetPos = Helper.WorldPointToUILocalPoint((s.transform.position + new Vector3(1.2f, 1f, 0)), m_nodes[1], Singleton<UIManager>.Instance.UICamera_Front);
                         m_image_jT.transform.localPosition = jtTargetPos;
                     }
                     break;
