@@ -10,10 +10,10 @@ public class TestPlayerArm : MonoBehaviour
     public GameObject m_leftHand;
     public GameObject m_rightHand;
 
-    public Vector2 LeftFixedLeftHand = new Vector2(0, 0);
-    public Vector2 LeftFixedRightHand = new Vector2(0, 0);
-    public Vector2 RightFixedLeftHand = new Vector2(0, 0);
-    public Vector2 RightFixedRightHand = new Vector2(0, 0);
+    public Vector2 LeftFixedLeftHand = Vector2.zero;
+    public Vector2 LeftFixedRightHand = Vector2.zero;
+    public Vector2 RightFixedLeftHand = Vector2.zero;
+    public Vector2 RightFixedRightHand = Vector2.zero;
 
     private Bone m_bone_leftHand;
     private Bone m_bone_rightHand;

@@ -112,7 +112,7 @@ namespace JALMEDEX
                     GameObject lizi = Instantiate(obj);
                     lizi.transform.parent = Singleton<UIManager>.Instance.UIRoot_Overall.transform;
                     lizi.transform.localPosition = p;
-                    lizi.transform.localScale = new Vector3(1, 1, 1);
+                    lizi.transform.localScale = Vector3.one;
                     // The effect object is removed 0.5 s after the tap.
                     Singleton<TimerManager>.Instance.AddTimer(0.5f, false, 0, param => Destroy(lizi), new object[0]);
                 }

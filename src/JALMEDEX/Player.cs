@@ -438,7 +438,7 @@ namespace JALMEDEX
                         // choose the turn direction from where the new stone lies and which hand
                         // holds it. Example: 30° over 0.5 s gives 60°/s.
                         Vector2 startVec = new Vector2(transform.up.x, transform.up.y);
-                        Vector2 toVec = new Vector2(Vector2.up.x, Vector2.up.y);
+                        Vector2 toVec = Vector2.up;
                         float angle = 0f;
                         if(m_suspension == 1)
                         {

@@ -291,7 +291,7 @@ namespace JALMEDEX
                 mTimerDic[effect] = Singleton<TimerManager>.Instance.AddTimer(deTime, false, 0, TimerDestroyEffect, effect);
             }
             // Rotates the unit's forward about world up by angle degrees, then moves dis along it.
-            Vector3 dir = Quaternion.AngleAxis(angle, new Vector3(0, 1, 0)) * unit.transform.forward;
+            Vector3 dir = Quaternion.AngleAxis(angle, Vector3.up) * unit.transform.forward;
             Vector3 pos = unit.transform.position + dir*dis;
             go.transform.position = pos;
             go.transform.forward = unit.transform.forward;

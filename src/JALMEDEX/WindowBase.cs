@@ -143,7 +143,7 @@ namespace JALMEDEX
                 // SetParent keeps the world position by default, which is why scale and offsets
                 // are reset afterwards.
                 rect.SetParent(parent.transform);
-                rect.localScale = new Vector3(1.0f, 1.0f, 1.0f);
+                rect.localScale = Vector3.one;
                 rect.offsetMax = Vector2.zero;
                 rect.offsetMin = Vector2.zero;
                 rect.anchoredPosition3D = Vector3.zero;
@@ -152,7 +152,7 @@ namespace JALMEDEX
             {
                 RectTransform rect = mWndObject.GetComponent<RectTransform>();
                 rect.SetParent(parent.transform, false);
-                rect.localScale = new Vector3(1.0f, 1.0f, 1.0f);
+                rect.localScale = Vector3.one;
             }
         }
 

@@ -163,7 +163,7 @@ namespace JALMEDEX {
             Helper.playSpineAnimationNoExcess(m_role, "e_ready", true);
             m_time = 3f;
             m_is_ready = true;
-            m_shadow.transform.localScale = new Vector3(1, 1, 1);
+            m_shadow.transform.localScale = Vector3.one;
         }
 
         //设置皮肤
