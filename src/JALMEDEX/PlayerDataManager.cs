@@ -33,7 +33,7 @@ namespace JALMEDEX
         private List<SkinProData> m_skin_list = new List<SkinProData>();
         /// 每日任务
         private List<TaskData> m_taskData_list = new List<TaskData>();
-        // 创建谌办Ｒ
+        // 关卡存档
         private Dictionary<string, LevelArchives> m_levelArchives = new Dictionary<string, LevelArchives>();
         // 石头的存档、读档
         private Dictionary<string, List<StoneArchives>> m_stoneArchives = new Dictionary<string, List<StoneArchives>>();
@@ -51,7 +51,8 @@ namespace JALMEDEX
         /// <summary>
         /// 语言
         /// </summary>
-        public int att_SettingLanguage                                                                                                 {
+        public int att_SettingLanguage
+        {
             get
             {
                 return m_SettingLanguage;
@@ -744,13 +745,13 @@ namespace JALMEDEX
         }
 
         /// <summary>
-        /// 完成狄骑任务(单机)
+        /// 完成单局任务(单机)
         /// </summary>
-        /// <param name="heightNum">牡高佣</param>
-        /// <param name="coinNum">牡金币</param>
-        /// <param name="scoreNum">牡分</param>
-        /// <param name="comboNum">牡combo</param>
-        /// <param name="perfectNum">牡perfect</param>
+        /// <param name="heightNum">单局高度</param>
+        /// <param name="coinNum">单局金币</param>
+        /// <param name="scoreNum">单局得分</param>
+        /// <param name="comboNum">单局combo</param>
+        /// <param name="perfectNum">单局perfect</param>
         public void completeTaskSingleMode(int heightNum, int coinNum, int scoreNum, int comboNum, int perfectNum)
         {
             for(int i = 0; i < m_taskData_list.Count; ++i)
@@ -832,7 +833,7 @@ namespace JALMEDEX
                 return m_levelArchives;
             }
         }
-        // 读取谌办Ｒ
+        // 读取存档
         private void loadLevelArchives()
         {
             // Stored format: levels joined by ',', each "id#point#mapKey#stoneIndex#suspension".
@@ -841,7 +842,7 @@ namespace JALMEDEX
             // 为空 则从策划表中读取
             if (string.IsNullOrEmpty(str))
             {
-                // 通过策划表读取谌办Ｒ
+                // 通过策划表读取存档
                 foreach (var item in Singleton<PropertyManager>.Instance.att_levelPros)
                 {
                     string key = item.Key;
@@ -851,7 +852,7 @@ namespace JALMEDEX
                     d.m_level_id = key;
                     m_levelArchives.Add(key, d);
                 }
-                // 存储所有创建的谌办Ｒ
+                // 存储所有创建的存档
                 saveAllLevelArchives();
                 return;
             }
@@ -944,7 +945,7 @@ namespace JALMEDEX
                     m_stoneArchives.Add(key, sa_list);
                 }
 
-                // 存储所有创建的谌办Ｒ
+                // 存储所有创建的存档
                 saveAllStoneArchives();
                 return;
             }
@@ -1079,7 +1080,7 @@ namespace JALMEDEX
         }
 
         /// <summary>
-        /// 清理石头的谌办Ｒ
+        /// 清理石头的存档
         /// </summary>
         public void clearStoneArchives()
         {
